@@ -1,0 +1,104 @@
+using System;
+using System.Data;
+using System.Drawing;
+using System.Windows.Forms;
+using QuameRen.Controls.BalloonControl;
+using QuameRen.Controls.ChartControl;
+using QuameRen.Controls.ProgressControl;
+
+namespace LibraryExample
+{
+    /// <summary>
+    /// Uses each library part as a calling program would.
+    /// </summary>
+    public class ExampleForm : Form
+    {
+        private Label lblStatus = new Label();
+        private NotifyIcon notifyIcon = new NotifyIcon();
+
+        public ExampleForm()
+        {
+            Text = "דוגמה";
+            RightToLeft = RightToLeft.Yes;
+            Size = new Size(520, 420);
+
+            DataTable tasks = new DataTable();
+            tasks.Columns.Add("Progress", typeof(int));
+            tasks.Rows.Add(40);
+            tasks.Rows.Add(61);
+            ProgressControl progress = new ProgressControl();
+            progress.Location = new Point(10, 10);
+            progress.DataTable = tasks;
+            progress.DataMember = "Progress";
+            Controls.Add(progress);
+
+            CustomChart chart = new CustomChart();
+            chart.Bounds = new Rectangle(140, 10, 120, 220);
+            chart.List.Add(new ChartItem("פעילים", 30, Color.SteelBlue));
+            chart.List.Add(new ChartItem("בוגרים", 10, Color.Khaki));
+            chart.ItemClick += delegate(object sender, ClickItemEventArgs e)
+            {
+                lblStatus.Text = "נבחר: " + chart.List[e.SelectedItem].Label;
+            };
+            Controls.Add(chart);
+
+            fenbeMex.ShadowPanel shadowPanel = new fenbeMex.ShadowPanel();
+            shadowPanel.Bounds = new Rectangle(280, 10, 220, 80);
+            fenbeMex.DateTimePicker picker = new fenbeMex.DateTimePicker();
+            picker.Location = new Point(10, 20);
+            shadowPanel.Controls.Add(picker);
+            Controls.Add(shadowPanel);
+
+            TabControl tabControl = new TabControl();
+            tabControl.Bounds = new Rectangle(280, 100, 220, 130);
+            fenbeMex.TabCollection tabs = new fenbeMex.TabCollection(tabControl);
+            tabs.eTabAdded += delegate(object sender, ControlEventArgs e)
+            {
+                TabPage page = new TabPage(e.Control.Text);
+                tabControl.TabPages.Add(page);
+            };
+            fenbeMex.Tab tab = new fenbeMex.Tab();
+            tab.Text = "לשונית";
+            tabs.Add(tab);
+            Controls.Add(tabControl);
+
+            Button balloon = new Button();
+            balloon.Text = "הודעה";
+            balloon.Location = new Point(10, 250);
+            balloon.Click += new EventHandler(balloon_Click);
+            Controls.Add(balloon);
+
+            lblStatus.Bounds = new Rectangle(10, 290, 480, 60);
+            Controls.Add(lblStatus);
+
+            notifyIcon.Icon = SystemIcons.Information;
+            notifyIcon.Visible = true;
+        }
+
+        private void balloon_Click(object sender, EventArgs e)
+        {
+            try
+            {
+                new NotifyBalloon().ShowBalloon(notifyIcon, "דוגמה", "שלום", 3000, NotifyBalloon.NotifyStyle.Info);
+            }
+            catch (Exception ex)
+            {
+                // The balloon needs the Windows shell; elsewhere its failure is shown.
+                lblStatus.Text = ex.GetBaseException().Message;
+            }
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            notifyIcon.Dispose();
+            base.Dispose(disposing);
+        }
+
+        [STAThread]
+        static void Main()
+        {
+            Application.EnableVisualStyles();
+            Application.Run(new ExampleForm());
+        }
+    }
+}
