@@ -130,8 +130,27 @@ namespace EvnoFen
 		}
 		
 		
+		/// <summary>
+		/// Counts the candidates once: graduates are those whose layer graduated before today.
+		/// </summary>
 		private void PopulateProperties()
 		{
+			DataTable layers = DataLayerSingleton.Instance().DsLookupTables.Layer;
+			m_TotalCnt = m_BogrimCnt = 0;
+			foreach (DataRow candidate in Candidates.Values)
+			{
+				m_TotalCnt++;
+				foreach (DataRow layer in layers.Rows)
+				{
+					if (layer["LayerName"].ToString() == candidate["LayerName"].ToString() && EmptyData.DateValue(layer["GraduateYear"]) < DateTime.Today)
+					{
+						m_BogrimCnt++;
+						break;
+					}
+				}
+			}
+			m_CurrentActiveCount = m_TotalCnt - m_BogrimCnt;
+			isCalculate = true;
 		}
 		
 		
