@@ -491,16 +491,16 @@ namespace bririDex
             bSuccess = true;
             // Each COM wrapper is released and the field cleared, so no stale reference carries
             // into the next export on this instance.
-            System.Runtime.InteropServices.Marshal.ReleaseComObject(thisRange); thisRange = null;
-            System.Runtime.InteropServices.Marshal.ReleaseComObject(theSheet); theSheet = null;
-            System.Runtime.InteropServices.Marshal.ReleaseComObject(objSheets); objSheets = null;
+            release(thisRange); thisRange = null;
+            release(theSheet); theSheet = null;
+            release(objSheets); objSheets = null;
             // Closed with SaveChanges false, because the copy was already written and the book
             // itself has no file to save to.
             objBook.Close(false, objOpt, objOpt);
-            System.Runtime.InteropServices.Marshal.ReleaseComObject(objBook); objBook = null;
+            release(objBook); objBook = null;
             // Workbooks.Close closes every workbook open in this Excel instance.
             objBooks.Close();
-            System.Runtime.InteropServices.Marshal.ReleaseComObject(objBooks); objBooks = null;
+            release(objBooks); objBooks = null;
             gridView1.GroupFormat = grpfrmt;
             // Groups end collapsed whatever state they had before the export. AutoExpand decides
             // whether they are expanded again.

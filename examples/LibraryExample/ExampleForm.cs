@@ -68,6 +68,12 @@ namespace LibraryExample
             balloon.Click += new EventHandler(balloon_Click);
             Controls.Add(balloon);
 
+            Button export = new Button();
+            export.Text = "ייצוא";
+            export.Location = new Point(100, 250);
+            export.Click += new EventHandler(export_Click);
+            Controls.Add(export);
+
             lblStatus.Bounds = new Rectangle(10, 290, 480, 60);
             Controls.Add(lblStatus);
 
@@ -86,6 +92,26 @@ namespace LibraryExample
                 // The balloon needs the Windows shell; elsewhere its failure is shown.
                 lblStatus.Text = ex.GetBaseException().Message;
             }
+        }
+
+        private void export_Click(object sender, EventArgs e)
+        {
+            DataTable members = new DataTable();
+            members.Columns.Add("Name").Caption = "שם";
+            members.Columns.Add("Ken").Caption = "קן";
+            members.Rows.Add("נועה", "חיפה");
+            members.Rows.Add("דניאל", "תל אביב");
+            DevExpress.XtraGrid.GridControl grid = new DevExpress.XtraGrid.GridControl();
+            DevExpress.XtraGrid.Views.Grid.GridView view = new DevExpress.XtraGrid.Views.Grid.GridView();
+            grid.MainView = view;
+            grid.DataSource = members;
+            view.PopulateColumns();
+
+            // The report's template: an empty one-sheet workbook.
+            string template = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "example-template.xlt");
+            new Microsoft.Office.Interop.Excel.ApplicationClass().Workbooks.Add(Microsoft.Office.Interop.Excel.XlWBATemplate.xlWBATWorksheet).SaveCopyAs(template);
+            bool done = new bririDex.CExporter().PromptAndReport(view, false, "חניכים", "דוגמה", template);
+            lblStatus.Text = done ? "הדוח נשמר" : "הדוח לא נשמר";
         }
 
         protected override void Dispose(bool disposing)
