@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraGrid.Views.Grid;
+using Excel = Microsoft.Office.Interop.Excel;
 
 namespace TaskVision
 {
@@ -244,18 +245,18 @@ namespace TaskVision
 			result=true;
 
 			//Release all objects
-			System.Runtime.InteropServices.Marshal.ReleaseComObject(objResizeRange);
+			release(objResizeRange);
 			objResizeRange=null;
-			System.Runtime.InteropServices.Marshal.ReleaseComObject(objSheet);
+			release(objSheet);
 			objSheet=null;
-			System.Runtime.InteropServices.Marshal.ReleaseComObject(objSheets);
+			release(objSheets);
 			objSheets=null;
 			objBook.Close(false,objOpt,objOpt);
-			System.Runtime.InteropServices.Marshal.ReleaseComObject(objBook);
+			release(objBook);
 			objBook = null;
 			// Closes every workbook open in this Excel instance before its reference is released.
 			objBooks.Close();
-			System.Runtime.InteropServices.Marshal.ReleaseComObject(objBooks);
+			release(objBooks);
 			objBooks=null;
 			gridView1.GroupFormat=previousgrouping;
 			// The grid is always left collapsed and is expanded again only when AutoExpand is set.

@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Drawing.Printing;
 using System.Data;
+using EvnoFen;
 
 namespace TaskVision
 {

@@ -3,7 +3,8 @@ using System.Data;
 using System.Data.OleDb;
 using System.Windows.Forms;
 using System.Reflection;
-using Excel;
+using Microsoft.Office.Interop.Excel;
+using Excel = Microsoft.Office.Interop.Excel;
 
 namespace TaskVision
 {

@@ -14,6 +14,7 @@ namespace TaskVision
 	using DevExpress.XtraGrid.Views.Base;
 	using DevExpress.XtraEditors.Repository;
 	using EvnoFen;
+	using ShadowPanel = fenbeMex.ShadowPanel;
 
 	/// <summary>
 	/// Summary description for ShowEvent.
@@ -114,7 +115,7 @@ namespace TaskVision
           this.DateEdit = new DevExpress.XtraEditors.Repository.RepositoryItemDateEdit();
           this.repositoryItemTextEdit1 = new DevExpress.XtraEditors.Repository.RepositoryItemTextEdit();
           this.groupBox3 = new System.Windows.Forms.GroupBox();
-          this.shadowPanel3 = new TaskVision.ShadowPanel();
+          this.shadowPanel3 = new ShadowPanel();
           this.grdCandidates = new DevExpress.XtraGrid.GridControl();
           this.gvCandidates = new DevExpress.XtraGrid.Views.Grid.GridView();
           this.menuNode = new Crownwood.Magic.Menus.MenuControl();

@@ -56,8 +56,13 @@ namespace EvnoFen.DataWS
     /// <summary>
     /// A table whose rows are of type TRow.
     /// </summary>
-    public class TypedTable<TRow> : DataTable where TRow : DataRow
+    public class TypedTable<TRow> : DataTable, System.Collections.IEnumerable where TRow : DataRow
     {
+        public System.Collections.IEnumerator GetEnumerator()
+        {
+            return Rows.GetEnumerator();
+        }
+
         protected override Type GetRowType()
         {
             return typeof(TRow);

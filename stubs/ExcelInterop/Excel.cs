@@ -443,6 +443,12 @@ namespace Microsoft.Office.Interop.Excel
             }
         }
 
+        // Selecting cells only moves Excel's cursor.
+        public object Select()
+        {
+            return true;
+        }
+
         public Font Font
         {
             get { return new Font(this); }

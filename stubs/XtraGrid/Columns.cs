@@ -168,6 +168,15 @@ namespace DevExpress.XtraGrid.Columns
             return column;
         }
 
+        public void Sort(Comparison<GridColumn> comparison)
+        {
+            GridColumn[] columns = new GridColumn[Count];
+            InnerList.CopyTo(columns);
+            Array.Sort(columns, comparison);
+            InnerList.Clear();
+            InnerList.AddRange(columns);
+        }
+
         public new void Clear()
         {
             m_View.VisibleOrder.Clear();
@@ -187,7 +196,7 @@ namespace DevExpress.XtraGrid.Views.Grid
         MouseChangeRowPosition = 32, MouseDownFocusCell = 64, MouseDownFocusRow = 128, PopupMenuAllowColumnRemoving = 256,
         PopupMenuAllowGroupingColumns = 512, PopupMenuAllowSort = 1024, PopupMenuAllReason = 2048, PopupMenuShowAggregates = 4096,
         PopupMenuShowColumns = 8192, PopupMenuShowFooter = 16384, PopupMenuShowGroupBy = 32768, PopupMenuShowGroupSummary = 65536,
-        RowClick = 131072
+        RowClick = 131072, FocusMode_Default = 262144, RowClick_MouseDown = 524288
     }
 
     [Flags]

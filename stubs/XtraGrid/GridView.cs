@@ -448,6 +448,8 @@ namespace DevExpress.XtraGrid.Views.Grid
 
         public void ExpandAllGroups()
         {
+            // Groups held back by an update are worked out first, so that they open too.
+            BuildRows();
             foreach (GroupRow group in m_Groups)
                 m_Expanded.Add(group.Key);
             LayoutChanged();

@@ -8,6 +8,7 @@ namespace TaskVision.Components
     using System.Resources;
     using System.Windows.Forms;
     using System.Collections;
+    using EvnoFen;
 
     /// <summary>
     /// Grid that formats task rows; formatImage and formatDate take the event args of a
