@@ -11,9 +11,22 @@ namespace ExcelProgram
     {
         static int Main(string[] args)
         {
+            // Started by a path with backslashes, the program's folder is not where the runtime
+            // looks for NPOI, so NPOI is loaded from the folder of this file.
+            AppDomain.CurrentDomain.AssemblyResolve += delegate(object sender, ResolveEventArgs e)
+            {
+                string folder = Path.GetDirectoryName(typeof(Program).Assembly.Location.Replace('\\', '/'));
+                string path = Path.Combine(folder, new System.Reflection.AssemblyName(e.Name).Name + ".dll");
+                return File.Exists(path) ? System.Reflection.Assembly.LoadFrom(path) : null;
+            };
+            return Print(args);
+        }
+
+        static int Print(string[] args)
+        {
             string file = null;
             foreach (string arg in args)
-                if (!arg.StartsWith("/"))
+                if (!(arg.Length == 2 && arg[0] == '/'))
                     file = arg;
             if (file == null || !File.Exists(file))
             {
