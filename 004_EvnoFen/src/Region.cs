@@ -38,7 +38,9 @@ namespace EvnoFen
 		/// </summary>
 		public void AddKen(Ken newKen)
 		{
-			m_Kens.Add(newKen);	
+			// The observer hands back the same Ken on every reload, so it is listed once.
+			if (!m_Kens.Contains(newKen))
+				m_Kens.Add(newKen);
 		}
 
 		
