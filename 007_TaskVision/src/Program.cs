@@ -10,27 +10,33 @@ namespace TaskVision
         public static MainForm MainFormInstance;
 
         /// <summary>
-        /// Signs the user in, loads the lookup tables, the kens and the events, and runs the main
-        /// window.
+        /// Signs the user in and runs the main window.
         /// </summary>
         [STAThread]
         static void Main()
         {
             Application.EnableVisualStyles();
-            DataLayer dataLayer = DataLayerSingleton.Instance();
-            if (!SignIn.Run(dataLayer))
-                return;
+            if (SignIn.Run(DataLayerSingleton.Instance()) && LoadMainForm())
+                Application.Run(MainFormInstance);
+        }
 
+        /// <summary>
+        /// Loads the lookup tables, the kens and the events, and makes the main window; a failure
+        /// is said.
+        /// </summary>
+        internal static bool LoadMainForm()
+        {
+            DataLayer dataLayer = DataLayerSingleton.Instance();
             dataLayer.GetLookUpTables();
             DataLayerResult regions = dataLayer.MakeKensRegionObjects();
             DataLayerResult events = dataLayer.GetEvents(false);
             if (regions.ResultType != DataLayerResultType.Success || events.ResultType != DataLayerResultType.Success)
             {
                 HebMessageBox.Show(regions.ErrorMessage != null ? dataLayer.TranslateErrorMessage(regions) : "טעינת הנתונים נכשלה.", MessageBoxIcon.Error);
-                return;
+                return false;
             }
             MainFormInstance = new MainForm((ArrayList)regions.data);
-            Application.Run(MainFormInstance);
+            return true;
         }
     }
 }
