@@ -15,6 +15,12 @@ namespace TaskVision.Components
             ValueType = typeof(int);
         }
 
+        // A new row starts at 0 rather than with the image cell's blank picture.
+        public override object DefaultNewRowValue
+        {
+            get { return 0; }
+        }
+
         // The value is drawn by Paint rather than shown as an image.
         protected override object GetFormattedValue(object value, int rowIndex, ref DataGridViewCellStyle cellStyle,
             TypeConverter valueTypeConverter, TypeConverter formattedValueTypeConverter, DataGridViewDataErrorContexts context)
