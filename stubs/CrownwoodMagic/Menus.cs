@@ -196,8 +196,11 @@ namespace Crownwood.Magic.Menus
         {
             if ((m.Msg != WM_KEYDOWN && m.Msg != WM_SYSKEYDOWN) || !Enabled || IsDisposed)
                 return false;
+            // Keys reach the active form's focused control, so a key for a control of this form
+            // means the form is the active one.
             Form form = FindForm();
-            if (form == null || form != Form.ActiveForm)
+            Control target = Control.FromChildHandle(m.HWnd);
+            if (form == null || target == null || target.FindForm() != form)
                 return false;
             MenuCommand command = m_MenuCommands.FindShortcut((Keys)(int)m.WParam | Control.ModifierKeys);
             if (command == null)

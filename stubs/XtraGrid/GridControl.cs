@@ -171,12 +171,7 @@ namespace DevExpress.XtraGrid
                 RepositoryItemCheckEdit check = column.ColumnEdit as RepositoryItemCheckEdit;
                 DataGridViewColumn gridColumn;
                 if (check != null)
-                {
-                    DataGridViewCheckBoxColumn box = new DataGridViewCheckBoxColumn();
-                    box.TrueValue = check.Properties.ValueChecked;
-                    box.FalseValue = check.Properties.ValueUnchecked;
-                    gridColumn = box;
-                }
+                    gridColumn = new DataGridViewCheckBoxColumn();
                 else
                     gridColumn = new DataGridViewTextBoxColumn();
                 gridColumn.HeaderText = column.Caption;
@@ -211,7 +206,11 @@ namespace DevExpress.XtraGrid
                 {
                     for (int c = 0; c < columns.Count; c++)
                     {
-                        row.Cells[c].Value = columns[c].ColumnEdit is RepositoryItemCheckEdit ? view.GetRowCellValue(handle, columns[c]) : view.GetRowCellDisplayText(handle, columns[c]);
+                        RepositoryItemCheckEdit check = columns[c].ColumnEdit as RepositoryItemCheckEdit;
+                        if (check != null)
+                            row.Cells[c].Value = Equals(view.GetRowCellValue(handle, columns[c]), check.Properties.ValueChecked);
+                        else
+                            row.Cells[c].Value = view.GetRowCellDisplayText(handle, columns[c]);
                         ApplyStyle(row.Cells[c].Style, view.CellStyle(handle, columns[c]));
                     }
                 }
@@ -264,6 +263,9 @@ namespace DevExpress.XtraGrid
             int handle = (int)m_Grid.Rows[e.RowIndex].Tag;
             GridColumn column = (GridColumn)m_Grid.Columns[e.ColumnIndex].Tag;
             object value = m_Grid.Rows[e.RowIndex].Cells[e.ColumnIndex].Value;
+            RepositoryItemCheckEdit check = column.ColumnEdit as RepositoryItemCheckEdit;
+            if (check != null)
+                value = Equals(value, true) ? check.Properties.ValueChecked : check.Properties.ValueUnchecked;
             BeginInvoke(new MethodInvoker(delegate { m_MainView.SetRowCellValue(handle, column, value); }));
         }
 
