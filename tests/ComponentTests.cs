@@ -8,7 +8,6 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
-using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Views.Grid;
 using TaskVision.Components;
 using Xunit;
@@ -20,16 +19,6 @@ namespace TaskVision.Tests
     /// </summary>
     public class ComponentTests
     {
-        private static GridView Grid(DataTable table)
-        {
-            GridControl grid = new GridControl();
-            GridView view = new GridView();
-            grid.MainView = view;
-            grid.DataSource = table;
-            view.PopulateColumns();
-            return view;
-        }
-
         [Fact]
         public void ExporterWritesTheCounterAndTheGroupingChain()
         {
@@ -38,7 +27,7 @@ namespace TaskVision.Tests
             table.Columns.Add("Ken").Caption = "קן";
             table.Rows.Add("נועה", "חיפה");
             table.Rows.Add("דניאל", "תל אביב");
-            GridView view = Grid(table);
+            GridView view = ExportTests.Grid(table);
             view.Columns["Ken"].GroupIndex = 0;
             string file = Workbook.NewFile();
             Assert.True(new CExporter().CreateGridReport(view, false, "", "", file, "Components/Report.xlt", true));

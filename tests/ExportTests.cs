@@ -52,7 +52,7 @@ namespace TaskVision.Tests
 
     public class ExportTests
     {
-        private static GridView Grid(DataTable table)
+        internal static GridView Grid(DataTable table)
         {
             GridControl grid = new GridControl();
             GridView view = new GridView();
