@@ -26,7 +26,7 @@ namespace EvnoFen.AuthWS
 
         public int InsertUser(string ticket, UserInformation info)
         {
-            if (Store.UserOf(ticket) == null)
+            if (Store.Rejected(ticket))
                 return -1;
             DataRow user = Store.Table("Users").NewRow();
             user["UserID"] = Store.NextID("Users", "UserID");
@@ -38,11 +38,9 @@ namespace EvnoFen.AuthWS
 
         public UserInformation UpdateUser(string ticket, UserInformation info)
         {
-            if (Store.UserOf(ticket) == null)
+            if (Store.Rejected(ticket))
                 return null;
-            DataRow user = Store.Find("Users", "UserID", info.UserID);
-            if (user == null)
-                throw new ArgumentException("No user " + info.UserID);
+            DataRow user = Store.Get("Users", "UserID", info.UserID);
             Write(info, user);
             Store.Save();
             return ToUserInformation(user);
@@ -50,11 +48,9 @@ namespace EvnoFen.AuthWS
 
         public UserInformation ChangePassword(string ticket, UserInformation info)
         {
-            if (Store.UserOf(ticket) == null)
+            if (Store.Rejected(ticket))
                 return null;
-            DataRow user = Store.Find("Users", "UserID", info.UserID);
-            if (user == null)
-                throw new ArgumentException("No user " + info.UserID);
+            DataRow user = Store.Get("Users", "UserID", info.UserID);
             user["UserPassword"] = info.UserPassword;
             user["MustChangePassword"] = false;
             Store.Save();
@@ -63,7 +59,7 @@ namespace EvnoFen.AuthWS
 
         public DSUsersAuthorizations GetUsersAuth(string ticket)
         {
-            if (Store.UserOf(ticket) == null)
+            if (Store.Rejected(ticket))
                 return null;
             DSUsersAuthorizations ds = new DSUsersAuthorizations();
             ds.UsersAuthorizations.Merge(Store.Table("UsersAuthorizations"));
@@ -93,7 +89,7 @@ namespace EvnoFen.AuthWS
 
         private static int Insert(string ticket, string table, string keyColumn, int userID, int key, int authLevelID)
         {
-            if (Store.UserOf(ticket) == null)
+            if (Store.Rejected(ticket))
                 return -1;
             DataRow row = Store.Table(table).NewRow();
             row["UserID"] = userID;
@@ -107,7 +103,7 @@ namespace EvnoFen.AuthWS
         // Answers the number of authorizations removed.
         private static object Remove(string ticket, string table, string keyColumn, int userID, int key, int authLevelID)
         {
-            if (Store.UserOf(ticket) == null)
+            if (Store.Rejected(ticket))
                 return null;
             int removed = 0;
             foreach (DataRow row in Store.Table(table).Select())

@@ -117,11 +117,30 @@ namespace EvnoFen
             return null;
         }
 
+        /// <summary>
+        /// The row with the value, which must be there.
+        /// </summary>
+        public static DataRow Get(string table, string column, object value)
+        {
+            DataRow row = Find(table, column, value);
+            if (row == null)
+                throw new ArgumentException("No " + table + " row with " + column + " " + value);
+            return row;
+        }
+
         public static string Issue(int userID)
         {
             string ticket = Guid.NewGuid().ToString();
             m_Tickets[ticket] = userID;
             return ticket;
+        }
+
+        /// <summary>
+        /// A ticket that was never issued, which the services answer as a rejected ticket.
+        /// </summary>
+        public static bool Rejected(string ticket)
+        {
+            return UserOf(ticket) == null;
         }
 
         /// <summary>

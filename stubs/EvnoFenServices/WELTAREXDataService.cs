@@ -12,11 +12,6 @@ namespace EvnoFen.DataWS
     {
         public int Timeout;
 
-        private static bool Rejected(string ticket)
-        {
-            return Store.UserOf(ticket) == null;
-        }
-
         #region Kens and regions
 
         /// <summary>
@@ -47,7 +42,7 @@ namespace EvnoFen.DataWS
 
         public int InsertKen(string ticket, string kenName, int regionId)
         {
-            if (Rejected(ticket))
+            if (Store.Rejected(ticket))
                 return -1;
             DataRow ken = Store.Table("Kens").NewRow();
             ken["KenID"] = Store.NextID("Kens", "KenID");
@@ -92,7 +87,7 @@ namespace EvnoFen.DataWS
 
         public DSPeople GetPeople(string ticket, int kenID)
         {
-            if (Rejected(ticket))
+            if (Store.Rejected(ticket))
                 return null;
             return PeopleWhere(delegate(DataRow person) { return (int)person["KenID"] == kenID; });
         }
@@ -102,7 +97,7 @@ namespace EvnoFen.DataWS
         /// </summary>
         public DSPeople FindPeople(string ticket, string israelID, string partialName)
         {
-            if (Rejected(ticket))
+            if (Store.Rejected(ticket))
                 return null;
             return PeopleWhere(delegate(DataRow person)
             {
@@ -119,7 +114,7 @@ namespace EvnoFen.DataWS
         /// </summary>
         public DataSet GetPeopleNames(string ticket, string israelIDs)
         {
-            if (Rejected(ticket))
+            if (Store.Rejected(ticket))
                 return null;
             DataSet ds = new DataSet();
             DataTable names = ds.Tables.Add("PeopleNames");
@@ -140,7 +135,7 @@ namespace EvnoFen.DataWS
         /// </summary>
         public string CheckPeopleExist(string ticket, string israelID)
         {
-            if (Rejected(ticket))
+            if (Store.Rejected(ticket))
                 return null;
             DSPeople ds = FindPeople(ticket, israelID, null);
             if (ds.People.Rows.Count == 0)
@@ -151,7 +146,7 @@ namespace EvnoFen.DataWS
 
         public DSPeople InsertPeople(string ticket, DSPeople ds)
         {
-            if (Rejected(ticket))
+            if (Store.Rejected(ticket))
                 return null;
             foreach (DataRow row in ds.People.Rows)
             {
@@ -165,14 +160,11 @@ namespace EvnoFen.DataWS
 
         public DSPeople UpdatePeople(string ticket, DSPeople ds)
         {
-            if (Rejected(ticket))
+            if (Store.Rejected(ticket))
                 return null;
             foreach (DataRow row in ds.People.Rows)
             {
-                DataRow person = Store.Find("People", "IsraelID", row["IsraelID"]);
-                if (person == null)
-                    throw new ArgumentException("No person " + row["IsraelID"]);
-                Store.CopyRow(row, person);
+                Store.CopyRow(row, Store.Get("People", "IsraelID", row["IsraelID"]));
             }
             Store.Save();
             return ds;
@@ -182,7 +174,7 @@ namespace EvnoFen.DataWS
 
         public DSLookupTables GetLookupTables(string ticket)
         {
-            if (Rejected(ticket))
+            if (Store.Rejected(ticket))
                 return null;
             DSLookupTables ds = new DSLookupTables();
             foreach (DataTable table in ds.Tables)
@@ -206,14 +198,14 @@ namespace EvnoFen.DataWS
         /// </summary>
         public DSEvents GetEvents(string ticket, bool isIncludeClosedEvents)
         {
-            if (Rejected(ticket))
+            if (Store.Rejected(ticket))
                 return null;
             return EventsWhere(delegate(DataRow ev) { return isIncludeClosedEvents || (DateTime)ev["EndDate"] >= DateTime.Today; });
         }
 
         public DSEvents GetOneEvent(string ticket, int eventID)
         {
-            if (Rejected(ticket))
+            if (Store.Rejected(ticket))
                 return null;
             return EventsWhere(delegate(DataRow ev) { return (int)ev["EventID"] == eventID; });
         }
@@ -221,7 +213,7 @@ namespace EvnoFen.DataWS
         public int InsertEvent(string ticket, string eventName, DateTime startDate, DateTime endDate, DateTime registrationEndDate, string eventComments,
             decimal price, decimal memPrice, decimal broPrice, bool isAfterEndRegistrationStillOpen, bool isSwimming, string layers, string regions, string kens)
         {
-            if (Rejected(ticket))
+            if (Store.Rejected(ticket))
                 return -1;
             int eventID = Store.NextID("Events", "EventID");
             Store.Table("Events").Rows.Add(eventID, eventName, startDate, endDate, registrationEndDate, eventComments,
@@ -236,7 +228,7 @@ namespace EvnoFen.DataWS
         public int UpdateEvent(string ticket, int eventID, string eventName, DateTime startDate, DateTime endDate, DateTime registrationEndDate, string eventComments,
             decimal price, decimal memPrice, decimal broPrice, bool isAfterEndRegistrationStillOpen, bool isSwimming, string layers, string regions, string kens)
         {
-            if (Rejected(ticket))
+            if (Store.Rejected(ticket))
                 return -1;
             DataRow ev = Store.Find("Events", "EventID", eventID);
             if (ev == null)
@@ -252,7 +244,7 @@ namespace EvnoFen.DataWS
         /// </summary>
         public object DeleteEvent(string ticket, string eventID)
         {
-            if (Rejected(ticket))
+            if (Store.Rejected(ticket))
                 return null;
             DataRow ev = Store.Find("Events", "EventID", eventID);
             if (ev == null)
@@ -278,7 +270,7 @@ namespace EvnoFen.DataWS
 
         public DSPeopleInEvent GetPeopleInEvent(string ticket, int eventID)
         {
-            if (Rejected(ticket))
+            if (Store.Rejected(ticket))
                 return null;
             DSPeopleInEvent ds = new DSPeopleInEvent();
             foreach (DataRow registration in Store.Table("PeopleInEvent").Select("EventId = " + eventID))
@@ -295,7 +287,7 @@ namespace EvnoFen.DataWS
         /// </summary>
         public DSPeopleInEvent GetAllPeopleInEvent(string ticket, int eventID)
         {
-            if (Rejected(ticket))
+            if (Store.Rejected(ticket))
                 return null;
             DSPeopleInEvent ds = new DSPeopleInEvent();
             foreach (DataRow registration in Store.Table("PeopleInEvent").Select("EventId = " + eventID))
@@ -320,7 +312,7 @@ namespace EvnoFen.DataWS
         /// </summary>
         public int InsertPeopleToEvent(string ticket, string peopleIDs, int eventID, decimal price, int paymentType, int statusID, DateTime statusUpdateDate, string comments, bool isStillProblem)
         {
-            if (Rejected(ticket))
+            if (Store.Rejected(ticket))
                 return -1;
             DataTable registrations = Store.Table("PeopleInEvent");
             DataRow status = Store.Find("PeopleInEventStatuses", "StatusID", statusID);
@@ -369,7 +361,7 @@ namespace EvnoFen.DataWS
 
         public DSEventByPeople GetEventRegistrationByPeople(string ticket, string israelID)
         {
-            if (Rejected(ticket))
+            if (Store.Rejected(ticket))
                 return null;
             return RegistrationsOf(israelID);
         }
@@ -379,14 +371,11 @@ namespace EvnoFen.DataWS
         /// </summary>
         public DSEventByPeople UpdateEventRegistrationByPeople(string ticket, DSEventByPeople ds)
         {
-            if (Rejected(ticket))
+            if (Store.Rejected(ticket))
                 return null;
             foreach (DataRow row in ds.EventByPeople.Rows)
             {
-                DataRow registration = Store.Find("PeopleInEvent", "PeopleInEventID", row["PeopleInEventID"]);
-                if (registration == null)
-                    throw new ArgumentException("No registration " + row["PeopleInEventID"]);
-                Store.CopyRow(row, registration);
+                Store.CopyRow(row, Store.Get("PeopleInEvent", "PeopleInEventID", row["PeopleInEventID"]));
             }
             Store.Save();
             return ds;
@@ -397,7 +386,7 @@ namespace EvnoFen.DataWS
         /// </summary>
         public DSEventByPeople DeleteEventRegistrationByPeople(string ticket, int peopleInEventID)
         {
-            if (Rejected(ticket))
+            if (Store.Rejected(ticket))
                 return null;
             DataRow registration = Store.Find("PeopleInEvent", "PeopleInEventID", peopleInEventID);
             if (registration == null)
