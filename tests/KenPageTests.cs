@@ -94,6 +94,25 @@ namespace TaskVision.Tests
         }
 
         [Fact]
+        public void TickingTwoBoxesMarksBothAtOnce()
+        {
+            ManageNode page = Open();
+            DataGridView grid = Screens.All(Screens.Field<GridControl>(page, "grdCandidates")).OfType<DataGridView>().Single();
+            int box = grid.Columns.Cast<DataGridViewColumn>().Single(c => c.HeaderText == "נבחר").Index;
+            foreach (int row in new[] { 0, 1 })
+            {
+                System.Drawing.Rectangle cell = grid.GetCellDisplayRectangle(box, row, false);
+                MouseEventArgs click = new MouseEventArgs(MouseButtons.Left, 1, cell.X + cell.Width / 2, cell.Y + cell.Height / 2, 0);
+                Screens.Call(grid, "OnMouseDown", click);
+                Screens.Call(grid, "OnMouseUp", click);
+                Screens.Call(grid, "OnMouseClick", click);
+                Screens.Pump();
+            }
+            GridView view = page.ExcelReportGrid;
+            Assert.Equal(new[] { view.GetDataRow(0)["IsraelID"], view.GetDataRow(1)["IsraelID"] }.OrderBy(id => id), Marked(page));
+        }
+
+        [Fact]
         public void MarkAllUnmarkAllAndTheFirstRows()
         {
             ManageNode page = Open();

@@ -38,7 +38,7 @@ namespace DevExpress.XtraGrid
             m_Grid.MultiSelect = true;
             m_Grid.BackgroundColor = SystemColors.Window;
             m_Grid.SelectionChanged += new EventHandler(Grid_SelectionChanged);
-            m_Grid.CurrentCellDirtyStateChanged += new EventHandler(Grid_CurrentCellDirtyStateChanged);
+            m_Grid.CellContentClick += new DataGridViewCellEventHandler(Grid_CellContentClick);
             m_Grid.CellValueChanged += new DataGridViewCellEventHandler(Grid_CellValueChanged);
             m_Grid.CellDoubleClick += new DataGridViewCellEventHandler(Grid_CellDoubleClick);
             m_Grid.MouseDown += delegate(object sender, MouseEventArgs e) { if (m_MainView != null) m_MainView.RaiseMouseDown(ToGrid(e)); };
@@ -250,7 +250,9 @@ namespace DevExpress.XtraGrid
             m_MainView.SetSelection(m_Grid.SelectedRows.Cast<DataGridViewRow>().Select(r => (int)r.Tag), focused);
         }
 
-        private void Grid_CurrentCellDirtyStateChanged(object sender, EventArgs e)
+        // A click on a check box writes it to the row at once: Mono's check box cell changes its
+        // edited value without marking the cell dirty, so only the click tells of it.
+        private void Grid_CellContentClick(object sender, DataGridViewCellEventArgs e)
         {
             if (m_Grid.CurrentCell is DataGridViewCheckBoxCell)
                 m_Grid.CommitEdit(DataGridViewDataErrorContexts.Commit);
