@@ -3,7 +3,6 @@
 // whose commands' shortcuts work while it is enabled, though it is not shown.
 using System;
 using System.Collections;
-using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using Crownwood.Magic.Common;
@@ -119,17 +118,32 @@ namespace Crownwood.Magic.Menus
         public MenuCommand TrackPopup(Point screenPos)
         {
             MenuCommand chosen = null;
-            bool closed = false;
-            using (ContextMenuStrip menu = new ContextMenuStrip())
+            // The menu opens for the control that holds the mouse, as the callers open it from a
+            // MouseUp: the menu's modal loop takes the mouse from that control, so the first click
+            // on an item chooses it, and Escape or a click outside the menu closes it.
+            Control source = null;
+            foreach (Form form in Application.OpenForms)
+                source = source ?? Captured(form);
+            source = source ?? Form.ActiveForm;
+            // Mono's menu reads the keys that reach its form: the form gets the focus if it lacks
+            // it, and has no cancel button while the menu is open, as the Escape that closes the
+            // menu goes on to the form and would close it too.
+            Form owner = source.FindForm();
+            if (!owner.ContainsFocus)
+                source.Focus();
+            using (ContextMenu menu = new ContextMenu())
             {
                 menu.RightToLeft = RightToLeft.Yes;
-                AddItems(menu.Items, m_MenuCommands, delegate(MenuCommand command) { chosen = command; });
-                menu.Closed += delegate { closed = true; };
-                menu.Show(screenPos);
-                while (!closed)
+                AddItems(menu.MenuItems, m_MenuCommands, delegate(MenuCommand command) { chosen = command; });
+                IButtonControl cancel = owner.CancelButton;
+                owner.CancelButton = null;
+                try
                 {
-                    Application.DoEvents();
-                    System.Threading.Thread.Sleep(10);
+                    menu.Show(source, source.PointToClient(screenPos));
+                }
+                finally
+                {
+                    owner.CancelButton = cancel;
                 }
             }
             if (chosen != null)
@@ -137,30 +151,33 @@ namespace Crownwood.Magic.Menus
             return chosen;
         }
 
-        private static void AddItems(ToolStripItemCollection items, MenuCommandCollection commands, Action<MenuCommand> choose)
+        private static Control Captured(Control control)
+        {
+            if (control.Capture)
+                return control;
+            foreach (Control child in control.Controls)
+            {
+                Control captured = Captured(child);
+                if (captured != null)
+                    return captured;
+            }
+            return null;
+        }
+
+        private static void AddItems(Menu.MenuItemCollection items, MenuCommandCollection commands, Action<MenuCommand> choose)
         {
             foreach (MenuCommand command in commands)
             {
                 if (!command.Visible)
                     continue;
-                if (command.Text == "-")
-                {
-                    items.Add(new ToolStripSeparator());
-                    continue;
-                }
-                ToolStripMenuItem item = new ToolStripMenuItem(command.Text);
+                MenuItem item = items.Add(command.Text);
                 item.Enabled = command.Enabled;
-                item.RightToLeft = RightToLeft.Yes;
-                if (command.Shortcut != Shortcut.None)
-                    item.ShortcutKeyDisplayString = TypeDescriptor.GetConverter(typeof(Keys)).ConvertToString((Keys)command.Shortcut);
-                if (command.ImageList != null && command.ImageIndex >= 0 && command.ImageIndex < command.ImageList.Images.Count)
-                    item.Image = command.ImageList.Images[command.ImageIndex];
+                item.Shortcut = command.Shortcut;
                 MenuCommand current = command;
                 if (command.MenuCommands.Count > 0)
-                    AddItems(item.DropDownItems, command.MenuCommands, choose);
+                    AddItems(item.MenuItems, command.MenuCommands, choose);
                 else
                     item.Click += delegate { choose(current); };
-                items.Add(item);
             }
         }
     }
