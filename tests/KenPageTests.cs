@@ -113,6 +113,30 @@ namespace TaskVision.Tests
         }
 
         [Fact]
+        public void TheFocusStaysInThePageWhenAnEditorAPanelOrAMessageBoxCloses()
+        {
+            ManageNode page = Open();
+            DataGridView grid = Screens.All(Screens.Field<GridControl>(page, "grdCandidates")).OfType<DataGridView>().Single();
+            grid.CurrentCell = grid.Rows[0].Cells[grid.Columns.Cast<DataGridViewColumn>().Single(c => c.HeaderText == "הערות").Index];
+            grid.Focus();
+            grid.BeginEdit(true);
+            Assert.True(grid.EditingControl.Focused);
+            grid.CancelEdit();
+            Assert.True(grid.Focused);
+
+            // The ID panel takes the focus from a cell editor, and gives it back as it closes.
+            grid.BeginEdit(true);
+            Said(page, "mnuTypeMark");
+            TextBox box = (TextBox)page.Controls.Find("txtNum1", true).Last();
+            Assert.True(box.Focused);
+            Screens.Call(page, "TxtNum1_KeyDown", box, new KeyEventArgs(Keys.Escape));
+            Assert.True(page.ContainsFocus);
+
+            Assert.Equal(new[] { "יש לבחור חניכים עליהם ברצונך לבצע את הפעולה" }, Said(page, "mnuCopyMark"));
+            Assert.True(page.ContainsFocus);
+        }
+
+        [Fact]
         public void MarkAllUnmarkAllAndTheFirstRows()
         {
             ManageNode page = Open();

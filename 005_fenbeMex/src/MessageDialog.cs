@@ -79,7 +79,18 @@ namespace fenbeMex
                 layout.SetColumnSpan(buttonPanel, 2);
                 form.Controls.Add(layout);
 
-                return owner == null ? form.ShowDialog() : form.ShowDialog(owner);
+                // Under Mono the focus stays with the closed box; it goes back to the control that
+                // the form it came from holds as the active one.
+                Control focused = null;
+                foreach (Form open in Application.OpenForms)
+                    if (open.ContainsFocus)
+                        focused = open;
+                DialogResult answer = owner == null ? form.ShowDialog() : form.ShowDialog(owner);
+                while (focused is ContainerControl && ((ContainerControl)focused).ActiveControl != null)
+                    focused = ((ContainerControl)focused).ActiveControl;
+                if (focused != null && !focused.IsDisposed)
+                    focused.Focus();
+                return answer;
             }
         }
 

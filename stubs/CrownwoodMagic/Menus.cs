@@ -1,6 +1,7 @@
 // A stand-in for the Crownwood Magic menus, written on Windows Forms menus: commands with their
 // shortcuts and submenus, a popup menu that returns the chosen command, and a menu control
-// whose commands' shortcuts work while it is enabled, though it is not shown.
+// whose commands' shortcuts work while it is enabled and the focus is in its holder, though it
+// is not shown.
 using System;
 using System.Collections;
 using System.Drawing;
@@ -38,13 +39,14 @@ namespace Crownwood.Magic.Menus
         }
 
         /// <summary>
-        /// The visible, enabled command here or in a submenu with this shortcut, or null.
+        /// The enabled command here or in a submenu with this shortcut, or null. Visible says
+        /// only whether a popup menu shows the command.
         /// </summary>
         internal MenuCommand FindShortcut(Keys keys)
         {
             foreach (MenuCommand command in List)
             {
-                if (!command.Visible || !command.Enabled)
+                if (!command.Enabled)
                     continue;
                 if (command.Shortcut != Shortcut.None && (Keys)command.Shortcut == keys)
                     return command;
@@ -183,8 +185,8 @@ namespace Crownwood.Magic.Menus
     }
 
     /// <summary>
-    /// Holds commands whose shortcuts raise their Click while the control is enabled and its
-    /// form is the active one, whether or not the control is shown.
+    /// Holds commands whose shortcuts raise their Click while the control is enabled and the
+    /// focus is in the control that holds it, whether or not the control is shown.
     /// </summary>
     public class MenuControl : Control, IMessageFilter
     {
@@ -213,17 +215,35 @@ namespace Crownwood.Magic.Menus
         {
             if ((m.Msg != WM_KEYDOWN && m.Msg != WM_SYSKEYDOWN) || !Enabled || IsDisposed)
                 return false;
-            // Keys reach the active form's focused control, so a key for a control of this form
-            // means the form is the active one.
-            Form form = FindForm();
+            // Keys reach the focused control, so a key for a control inside the holder means the
+            // focus is there.
             Control target = Control.FromChildHandle(m.HWnd);
-            if (form == null || target == null || target.FindForm() != form)
+            if (Parent == null || target == null || (target != Parent && !Parent.Contains(target)))
                 return false;
             MenuCommand command = m_MenuCommands.FindShortcut((Keys)(int)m.WParam | Control.ModifierKeys);
             if (command == null)
                 return false;
             command.PerformClick();
             return true;
+        }
+
+        protected override void OnParentChanged(EventArgs e)
+        {
+            if (Parent != null)
+                Parent.ControlRemoved += new ControlEventHandler(Parent_ControlRemoved);
+            base.OnParentChanged(e);
+        }
+
+        // Under Mono a focused box that the holder removes (a page's ID panel) takes the focus
+        // with it, and no control of the form gets it back; it goes to the holder's next control.
+        private void Parent_ControlRemoved(object sender, ControlEventArgs e)
+        {
+            ContainerControl holder = Parent as ContainerControl;
+            if (holder == null || holder.ActiveControl == null || (holder.ActiveControl != e.Control && !e.Control.Contains(holder.ActiveControl)))
+                return;
+            holder.SelectNextControl(null, true, true, true, true);
+            if (holder.ActiveControl != null)
+                holder.ActiveControl.Focus();
         }
 
         protected override void Dispose(bool disposing)

@@ -15,7 +15,7 @@ using DevExpress.XtraGrid.Views.Grid.ViewInfo;
 
 namespace DevExpress.XtraGrid
 {
-    public class GridControl : UserControl, ISupportInitialize
+    public class GridControl : Control, ISupportInitialize
     {
         public const int InvalidRowHandle = -999999;
 
@@ -31,6 +31,9 @@ namespace DevExpress.XtraGrid
 
         public GridControl()
         {
+            // Not a container: Mono would have a container take the focus back to the DataGridView
+            // when its cell editor closes, even as the page moves the focus to another control.
+            SetStyle(ControlStyles.Selectable, false);
             m_Grid.Dock = DockStyle.Fill;
             m_Grid.AllowUserToAddRows = m_Grid.AllowUserToDeleteRows = false;
             m_Grid.RowHeadersVisible = false;
@@ -41,6 +44,7 @@ namespace DevExpress.XtraGrid
             m_Grid.CellContentClick += new DataGridViewCellEventHandler(Grid_CellContentClick);
             m_Grid.CellValueChanged += new DataGridViewCellEventHandler(Grid_CellValueChanged);
             m_Grid.CellDoubleClick += new DataGridViewCellEventHandler(Grid_CellDoubleClick);
+            m_Grid.ControlRemoved += new ControlEventHandler(Grid_ControlRemoved);
             m_Grid.MouseDown += delegate(object sender, MouseEventArgs e) { if (m_MainView != null) m_MainView.RaiseMouseDown(ToGrid(e)); };
             m_Grid.MouseMove += delegate(object sender, MouseEventArgs e) { if (m_MainView != null) m_MainView.RaiseMouseMove(ToGrid(e)); };
             m_Grid.MouseUp += delegate(object sender, MouseEventArgs e)
@@ -269,6 +273,16 @@ namespace DevExpress.XtraGrid
             if (check != null)
                 value = Equals(value, true) ? check.Properties.ValueChecked : check.Properties.ValueUnchecked;
             BeginInvoke(new MethodInvoker(delegate { m_MainView.SetRowCellValue(handle, column, value); }));
+        }
+
+        // Under Mono a cell editor that closes with the focus (Escape, or rows shown again) takes
+        // it with it, and no control of the form gets it back; it goes back to the grid. An
+        // editor that closes as the focus moves elsewhere is no longer the active control.
+        private void Grid_ControlRemoved(object sender, ControlEventArgs e)
+        {
+            IContainerControl container = m_Grid.GetContainerControl();
+            if (e.Control.Focused && container != null && container.ActiveControl == e.Control)
+                m_Grid.Focus();
         }
 
         private void Grid_CellDoubleClick(object sender, DataGridViewCellEventArgs e)
