@@ -96,6 +96,18 @@ namespace TaskVision.Tests
             ((Event)Screens.Field<ListBox>(main, "lstEvents").Items[1]).ReloadPeople();
             main.RefreshPage("Eסמינר חורף");
             Assert.Equal(1, grid.DataRowCount);
+
+            // The only page closes with the focus in its grid; opened again, it shows the
+            // registration's change.
+            Screens.All(Screens.CurrentPage(main)).OfType<DataGridView>().Single().Focus();
+            main.CloseCurrentPage();
+            Screens.Pump();
+            Assert.Empty(Screens.Tabs(main).TabPages);
+            DataLayerSingleton.Instance().InsertPeopleToEvent(ref last, people, 2, 100, 1, 4, System.DateTime.Today, "", false);
+            main.OpenItem(Screens.Field<ListBox>(main, "lstEvents").Items[1]);
+            Screens.Pump();
+            DataRow noa = ((ShowEvent)Screens.CurrentPage(main)).ExcelReportGrid.GetDataRow(0);
+            Assert.Equal(new object[] { "ביטול בקנס 25%", 100.0 }, new[] { noa["StatusText"], noa["Payment"] });
             main.Close();
         }
 

@@ -103,7 +103,11 @@ namespace TaskVision
             if (ken != null && !SelectPage("K" + ken.KenId))
                 AddPage("K" + ken.KenId, ken.KenName, new ManageNode(ken.KenId));
             else if (ev != null && !SelectPage("E" + ev.EventName))
+            {
+                // The event keeps the registrations it loaded; a new page shows the current ones.
+                ev.ReloadPeople();
                 AddPage("E" + ev.EventName, ev.EventName, new ShowEvent(ev));
+            }
         }
 
         private bool SelectPage(string key)
@@ -194,8 +198,13 @@ namespace TaskVision
 
         public void CloseCurrentPage()
         {
-            if (tabPages.SelectedTab != null)
-                tabPages.SelectedTab.Dispose();
+            if (tabPages.SelectedTab == null)
+                return;
+            // Mono's tab control fails when the focus leaves its closing last tab for the tab
+            // control itself, so the focus goes to the kens first.
+            if (tabPages.SelectedTab.Contains(ActiveControl))
+                tvKens.Focus();
+            tabPages.SelectedTab.Dispose();
         }
     }
 }
