@@ -239,7 +239,7 @@ namespace Crownwood.Magic.Menus
         private void Parent_ControlRemoved(object sender, ControlEventArgs e)
         {
             ContainerControl holder = Parent as ContainerControl;
-            if (holder == null || holder.ActiveControl == null || (holder.ActiveControl != e.Control && !e.Control.Contains(holder.ActiveControl)))
+            if (holder == null || (holder.ActiveControl != e.Control && !e.Control.Contains(holder.ActiveControl)))
                 return;
             holder.SelectNextControl(null, true, true, true, true);
             if (holder.ActiveControl != null)
