@@ -32,6 +32,21 @@ namespace TaskVision.Tests
         }
 
         [Fact]
+        public void ProgressControlNarrowerThanTwoBordersPaintsOnlyItsBackColor()
+        {
+            ProgressControl progress = new ProgressControl();
+            progress.Size = new Size(20, 112);
+            progress.BackColor = Color.White;
+            using (Bitmap bitmap = new Bitmap(20, 112))
+            {
+                progress.DrawToBitmap(bitmap, new Rectangle(0, 0, 20, 112));
+                for (int x = 0; x < 20; x++)
+                    for (int y = 0; y < 112; y++)
+                        Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(x, y).ToArgb());
+            }
+        }
+
+        [Fact]
         public void ChartItemHighlightBrightensAndCaps()
         {
             ChartItem item = new ChartItem("a", 1, Color.FromArgb(10, 100, 200, 3));

@@ -137,7 +137,7 @@ namespace QuameRen.Controls.ProgressControl
         private void DrawProgress(Graphics g)
         {
             // Without this guard the inner width or height would be zero or negative.
-            if (Width <= BorderSize | Height <= BorderSize)
+            if (Width <= BorderSize * 2 | Height <= BorderSize * 2)
             {
                 g.Clear(BackColor);
                 return;
