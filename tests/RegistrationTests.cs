@@ -148,6 +148,12 @@ namespace TaskVision.Tests
             main.Close();
         }
 
+        // The payment, the notes and the problem flag that choosing a status writes.
+        private static object[] Recalculated(frmEventStatus dialog)
+        {
+            return new object[] { Get<TextBox>(dialog, "txtPayment").Text, Get<TextBox>(dialog, "txtComments").Text, Get<CheckBox>(dialog, "cbIsProblem").Checked };
+        }
+
         [Fact]
         public void CancelStatusSetsTheFineAndTheRefund()
         {
@@ -155,15 +161,25 @@ namespace TaskVision.Tests
             frmEventStatus dialog = Show(Noa, false, 1, "מזומן");
             ComboBox state = Get<ComboBox>(dialog, "cbState");
             state.SelectedIndex = 3;
-            Assert.Equal(new object[] { "212.5", "יש להחזיר לחניך 637.5 ש\"ח.", true },
-                new object[] { Get<TextBox>(dialog, "txtPayment").Text, Get<TextBox>(dialog, "txtComments").Text, Get<CheckBox>(dialog, "cbIsProblem").Checked });
+            Assert.Equal(new object[] { "212.5", "יש להחזיר לחניך 637.5 ש\"ח.", true }, Recalculated(dialog));
             state.SelectedIndex = 5;
-            Assert.Equal(new object[] { "850", "", false },
-                new object[] { Get<TextBox>(dialog, "txtPayment").Text, Get<TextBox>(dialog, "txtComments").Text, Get<CheckBox>(dialog, "cbIsProblem").Checked });
+            Assert.Equal(new object[] { "850", "", false }, Recalculated(dialog));
             Get<ComboBox>(dialog, "cbPaymentType").SelectedItem = "חשבונית לקיבוץ";
             state.SelectedIndex = 4;
-            Assert.Equal(new object[] { "425", " ", false },
-                new object[] { Get<TextBox>(dialog, "txtPayment").Text, Get<TextBox>(dialog, "txtComments").Text, Get<CheckBox>(dialog, "cbIsProblem").Checked });
+            Assert.Equal(new object[] { "425", " ", false }, Recalculated(dialog));
+            dialog.Close();
+        }
+
+        [Fact]
+        public void StatusThatIsNoCancellationKeepsTheFullPrice()
+        {
+            Screens.Start();
+            frmEventStatus dialog = Show(Noa, false, 1, "מזומן");
+            ComboBox state = Get<ComboBox>(dialog, "cbState");
+            state.SelectedIndex = 3;
+            state.SelectedIndex = 1;
+            Assert.Equal("רשימת המתנה", ((DataRowView)state.SelectedItem)["StatusText"]);
+            Assert.Equal(new object[] { "850", "", false }, Recalculated(dialog));
             dialog.Close();
         }
 
