@@ -257,7 +257,7 @@ namespace TaskVision.Tests
         }
 
         [Fact]
-        public void ObserverServesRegionAndKenButNeverEvent()
+        public void ObserverServesRegionKenAndEvent()
         {
             DataLayer dataLayer = ServiceData.SignIn();
             Region region = Regions(dataLayer)[0];
@@ -267,7 +267,7 @@ namespace TaskVision.Tests
             DataRow row = dataLayer.GetOneEvent(1).DataSet.Tables[0].Rows[0];
             Event ev = (Event)DBObjectsObserver.Instance().GetDBObject(typeof(Event), 1, new object[] { 1, row });
             Assert.Equal("מחנה קיץ", ev.EventName);
-            Assert.Null(DBObjectsObserver.Instance().GetDBObject(typeof(Event), 1));
+            Assert.Same(ev, DBObjectsObserver.Instance().GetDBObject(typeof(Event), 1));
             GC.KeepAlive(ev);
         }
     }

@@ -112,6 +112,36 @@ namespace TaskVision.Tests
         }
 
         [Fact]
+        public void StatusSavedFromTheDialogShowsOnTheOpenEventsPage()
+        {
+            MainForm main = Screens.Start();
+            main.OpenItem(Screens.Field<ListBox>(main, "lstEvents").Items[0]);
+            Screens.Pump();
+            ShowEvent page = (ShowEvent)Screens.CurrentPage(main);
+            DevExpress.XtraGrid.Views.Grid.GridView view = page.ExcelReportGrid;
+            view.SelectRow(Enumerable.Range(0, view.DataRowCount).First(h => (string)view.GetDataRow(h)["IsraelID"] == "183016617"));
+            Screens.Click(page, "mnuMark");
+            Screens.Click(page, "mnuRegisterEvent");
+            Screens.Pump();
+            frmEventStatus dialog = Application.OpenForms.OfType<frmEventStatus>().Single();
+            Screens.Field<ComboBox>(dialog, "cbState").SelectedIndex = 3;
+            using (Dialogs dialogs = new Dialogs())
+            {
+                Screens.Call(dialog, "OKButton_Click", dialog, System.EventArgs.Empty);
+                Assert.Equal(new[] { "1 חניכים עודכנו באירוע." }, dialogs.Said);
+            }
+            DataRow yonatan = ((DataTable)Screens.Field<DevExpress.XtraGrid.GridControl>(page, "grdCandidates").DataSource).Rows.Find("183016617");
+            Assert.Equal(new object[] { "ביטול בקנס 25%", 212.5 }, new[] { yonatan["StatusText"], yonatan["Payment"] });
+
+            // The page keeps its look: status groups with their counts, and the check boxes.
+            Assert.Equal(new[] { "מצב הרשמה: רשימת המתנה כמות חניכים: 1", "מצב הרשמה: רשום לאירוע כמות חניכים: 1", "מצב הרשמה: ביטול בקנס 25% כמות חניכים: 1" },
+                Enumerable.Range(0, view.RowCount).Select(view.GetVisibleRowHandle).Where(view.IsGroupRow).Select(view.GetRowGroupDisplayText));
+            DataGridView grid = Screens.All(page).OfType<DataGridView>().Single();
+            Assert.IsType<DataGridViewCheckBoxColumn>(grid.Columns.Cast<DataGridViewColumn>().Single(c => c.HeaderText == "נבחר"));
+            main.Close();
+        }
+
+        [Fact]
         public void ExportWritesTheCurrentPageWithItsCounter()
         {
             MainForm main = Screens.Start();

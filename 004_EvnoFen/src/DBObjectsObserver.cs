@@ -26,8 +26,7 @@ namespace EvnoFen
 			if (m_allDBObjects.ContainsKey(allDBObjectsKey))
 			{
 				WeakReference wrReference = (WeakReference)m_allDBObjects[allDBObjectsKey];
-				// Only Region and Ken are served from the cache; a live Event entry is dropped,
-				// and Event or any other type always gets null.
+				// Region, Ken and Event are served from the cache; any other type always gets null.
 				switch (DBObjectType.Name)
 				{
 					case "Region":
@@ -42,12 +41,12 @@ namespace EvnoFen
 
 						return (DBObject)wrReference.Target;
 					case "Event":
-						if (wrReference.IsAlive)
+						if (!wrReference.IsAlive)
 						{
 							m_allDBObjects.Remove(allDBObjectsKey);
 						}
 
-						return null;
+						return (DBObject)wrReference.Target;
 					}
                 
                 return null;

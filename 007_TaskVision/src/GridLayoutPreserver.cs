@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Data;
+using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Grid;
@@ -9,8 +10,9 @@ using DevExpress.XtraGrid.Views.Grid;
 namespace TaskVision
 {
     /// <summary>
-    /// Keeps a page's grid layout across reloads: the columns' visible order, widths, grouping
-    /// and sorting, and the selected rows, found again by their key.
+    /// Keeps a page's grid layout across reloads: the columns' visible order, widths, grouping,
+    /// sorting, editors, options, formats and summaries, and the selected rows, found again by
+    /// their key.
     /// </summary>
     public class GridLayoutPreserver
     {
@@ -20,6 +22,11 @@ namespace TaskVision
             public int GroupIndex;
             public int Width;
             public ColumnSortOrder SortOrder;
+            public RepositoryItem ColumnEdit;
+            public ColumnOptions Options;
+            public FormatTypeEnum FormatType;
+            public string FormatString;
+            public GridSummaryItem SummaryItem;
         }
 
         private GridView m_View;
@@ -46,13 +53,18 @@ namespace TaskVision
                 layout.GroupIndex = column.GroupIndex;
                 layout.Width = column.Width;
                 layout.SortOrder = column.SortOrder;
+                layout.ColumnEdit = column.ColumnEdit;
+                layout.Options = column.Options;
+                layout.FormatType = column.FormatType;
+                layout.FormatString = column.FormatString;
+                layout.SummaryItem = column.SummaryItem;
                 m_Columns[column.FieldName] = layout;
             }
         }
 
         /// <summary>
-        /// Gives the view's columns their saved places, widths and sorting; a column the saved
-        /// layout does not know stays hidden.
+        /// Gives the view's columns their saved places, widths, sorting and settings; a column the
+        /// saved layout does not know stays hidden.
         /// </summary>
         public void LoadLayout()
         {
@@ -69,6 +81,11 @@ namespace TaskVision
                     continue;
                 column.Width = layout.Width;
                 column.SortOrder = layout.SortOrder;
+                column.ColumnEdit = layout.ColumnEdit;
+                column.Options = layout.Options;
+                column.FormatType = layout.FormatType;
+                column.FormatString = layout.FormatString;
+                column.SummaryItem = layout.SummaryItem;
                 if (layout.VisibleIndex >= 0)
                     shown.Add(column);
                 if (layout.GroupIndex >= 0)
