@@ -228,6 +228,22 @@ namespace TaskVision.Tests
             }
         }
 
+        private static DataGridViewRow[] MemberRows(ShowEvent page)
+        {
+            return Screens.All(page).OfType<DataGridView>().Single().Rows.Cast<DataGridViewRow>().Where(r => (int)r.Tag >= 0).ToArray();
+        }
+
+        [Fact]
+        public void EventPageTicksTheBoxesOfMarkAll()
+        {
+            ShowEvent page = OpenEvent(Screens.Start(), "מחנה קיץ");
+            Screens.Click(page, "mnuMarkAll");
+            Screens.Pump();
+            DataGridView grid = Screens.All(page).OfType<DataGridView>().Single();
+            int box = grid.Columns.Cast<DataGridViewColumn>().Single(c => c.HeaderText == "נבחר").Index;
+            Assert.Equal(new object[] { true, true, true }, MemberRows(page).Select(r => r.Cells[box].Value));
+        }
+
         [Fact]
         public void EventPageMarksAndChangesTheRegistration()
         {

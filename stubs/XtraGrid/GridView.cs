@@ -50,6 +50,7 @@ namespace DevExpress.XtraGrid.Views.Grid
         private int m_Focused = GridControl.InvalidRowHandle;
         private int m_UpdateLevel;
         private bool m_Pending;
+        private bool m_ShowQueued;
         private GridGroupSummaryItemCollection m_GroupSummary = new GridGroupSummaryItemCollection();
 
         internal List<GridColumn> VisibleOrder = new List<GridColumn>();
@@ -116,7 +117,12 @@ namespace DevExpress.XtraGrid.Views.Grid
         internal void SetDataSource(object source)
         {
             DataTable table = source as DataTable;
+            if (m_Source is DataView)
+                ((DataView)m_Source).ListChanged -= Source_ListChanged;
             m_Source = table != null ? table.DefaultView : source;
+            // A bound table or view tells of its rows' changes, and the view shows them.
+            if (m_Source is DataView)
+                ((DataView)m_Source).ListChanged += Source_ListChanged;
             m_Selected.Clear();
             m_Focused = GridControl.InvalidRowHandle;
             LayoutChanged();
@@ -181,6 +187,32 @@ namespace DevExpress.XtraGrid.Views.Grid
             BuildRows();
             if (m_GridControl != null)
                 m_GridControl.ShowRows();
+        }
+
+        // The rows are worked out again at once, but shown once the code that changes them is
+        // done, so that a loop of changes fills the grid once.
+        private void Source_ListChanged(object sender, ListChangedEventArgs e)
+        {
+            if (m_UpdateLevel > 0)
+            {
+                m_Pending = true;
+                return;
+            }
+            BuildRows();
+            if (m_GridControl == null || m_ShowQueued)
+                return;
+            if (!m_GridControl.IsHandleCreated)
+            {
+                m_GridControl.ShowRows();
+                return;
+            }
+            m_ShowQueued = true;
+            m_GridControl.BeginInvoke(new MethodInvoker(delegate
+            {
+                m_ShowQueued = false;
+                if (!m_GridControl.IsDisposed)
+                    m_GridControl.ShowRows();
+            }));
         }
 
         public void RefreshData()
