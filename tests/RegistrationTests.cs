@@ -245,6 +245,30 @@ namespace TaskVision.Tests
         }
 
         [Fact]
+        public void DoubleClickOpensAGroupOrAMembersTab()
+        {
+            MainForm main = Screens.Start();
+            ShowEvent page = OpenEvent(main, "מחנה קיץ");
+            DataGridView grid = Screens.All(page).OfType<DataGridView>().Single();
+            System.Action<int> doubleClick = delegate(int row)
+            {
+                System.Drawing.Rectangle cell = grid.GetCellDisplayRectangle(grid.Columns.Count - 1, row, false);
+                MouseEventArgs click = new MouseEventArgs(MouseButtons.Left, 2, cell.X + cell.Width / 2, cell.Y + cell.Height / 2, 0);
+                Screens.Call(grid, "OnMouseDown", click);
+                Screens.Call(grid, "OnMouseUp", click);
+                // Mono's OnDoubleClick finds the cell under the pointer itself.
+                Screens.Call(grid, "OnCellDoubleClick", new DataGridViewCellEventArgs(grid.Columns.Count - 1, row));
+                Screens.Call(grid, "OnMouseDoubleClick", click);
+                Screens.Pump();
+            };
+            doubleClick(0);
+            Assert.Equal(new[] { 1, 2 }, new[] { Screens.Tabs(main).TabCount, MemberRows(page).Length });
+            string last = (string)page.ExcelReportGrid.GetDataRow((int)grid.Rows[grid.Rows.Count - 1].Tag)["IsraelID"];
+            doubleClick(grid.Rows.Count - 1);
+            Assert.Equal("C" + last, Screens.Tabs(main).SelectedTab.Name);
+        }
+
+        [Fact]
         public void EventPageMarksAndChangesTheRegistration()
         {
             ShowEvent page = OpenEvent(Screens.Start(), "מחנה קיץ");

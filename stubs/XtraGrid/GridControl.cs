@@ -56,6 +56,9 @@ namespace DevExpress.XtraGrid
             m_Grid.MouseClick += delegate(object sender, MouseEventArgs e) { OnClick(e); OnMouseClick(ToGrid(e)); };
             m_Grid.MouseDoubleClick += delegate(object sender, MouseEventArgs e)
             {
+                // A double click on a group row only opens or closes it (Grid_CellDoubleClick).
+                if (m_MainView != null && m_MainView.IsGroupRow(CalcHitInfo(ToGrid(e).Location).RowHandle))
+                    return;
                 if (m_MainView != null)
                     m_MainView.RaiseDoubleClick(e);
                 OnDoubleClick(e);
