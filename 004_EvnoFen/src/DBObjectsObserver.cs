@@ -31,19 +31,13 @@ namespace EvnoFen
 				{
 					case "Region":
 					case "Ken":
+					case "Event":
 						if (!wrReference.IsAlive)
 						{
 							// Dead entries are pruned only on lookup, so Count can include
 							// collected objects.
 							m_allDBObjects.Remove(allDBObjectsKey);
 							return null;
-						}
-
-						return (DBObject)wrReference.Target;
-					case "Event":
-						if (!wrReference.IsAlive)
-						{
-							m_allDBObjects.Remove(allDBObjectsKey);
 						}
 
 						return (DBObject)wrReference.Target;
