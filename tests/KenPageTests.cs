@@ -97,7 +97,7 @@ namespace TaskVision.Tests
         public void TickingTwoBoxesMarksBothAtOnce()
         {
             ManageNode page = Open();
-            DataGridView grid = Screens.All(Screens.Field<GridControl>(page, "grdCandidates")).OfType<DataGridView>().Single();
+            DataGridView grid = Screens.Grid(page);
             int box = grid.Columns.Cast<DataGridViewColumn>().Single(c => c.HeaderText == "נבחר").Index;
             foreach (int row in new[] { 0, 1 })
             {
@@ -116,7 +116,7 @@ namespace TaskVision.Tests
         public void TheFocusStaysInThePageWhenAnEditorAPanelOrAMessageBoxCloses()
         {
             ManageNode page = Open();
-            DataGridView grid = Screens.All(Screens.Field<GridControl>(page, "grdCandidates")).OfType<DataGridView>().Single();
+            DataGridView grid = Screens.Grid(page);
             grid.CurrentCell = grid.Rows[0].Cells[grid.Columns.Cast<DataGridViewColumn>().Single(c => c.HeaderText == "הערות").Index];
             grid.Focus();
             grid.BeginEdit(true);

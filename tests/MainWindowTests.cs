@@ -99,7 +99,7 @@ namespace TaskVision.Tests
 
             // The only page closes with the focus in its grid; opened again, it shows the
             // registration's change.
-            Screens.All(Screens.CurrentPage(main)).OfType<DataGridView>().Single().Focus();
+            Screens.Grid(Screens.CurrentPage(main)).Focus();
             main.CloseCurrentPage();
             Screens.Pump();
             Assert.Empty(Screens.Tabs(main).TabPages);
@@ -136,7 +136,7 @@ namespace TaskVision.Tests
             // The page keeps its look: status groups with their counts, and the check boxes.
             Assert.Equal(new[] { "מצב הרשמה: רשימת המתנה כמות חניכים: 1", "מצב הרשמה: רשום לאירוע כמות חניכים: 1", "מצב הרשמה: ביטול בקנס 25% כמות חניכים: 1" },
                 Enumerable.Range(0, view.RowCount).Select(view.GetVisibleRowHandle).Where(view.IsGroupRow).Select(view.GetRowGroupDisplayText));
-            DataGridView grid = Screens.All(page).OfType<DataGridView>().Single();
+            DataGridView grid = Screens.Grid(page);
             Assert.IsType<DataGridViewCheckBoxColumn>(grid.Columns.Cast<DataGridViewColumn>().Single(c => c.HeaderText == "נבחר"));
             main.Close();
         }

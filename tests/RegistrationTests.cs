@@ -228,9 +228,9 @@ namespace TaskVision.Tests
             }
         }
 
-        private static DataGridViewRow[] MemberRows(ShowEvent page)
+        private static DataGridViewRow[] MemberRows(DataGridView grid)
         {
-            return Screens.All(page).OfType<DataGridView>().Single().Rows.Cast<DataGridViewRow>().Where(r => (int)r.Tag >= 0).ToArray();
+            return grid.Rows.Cast<DataGridViewRow>().Where(r => (int)r.Tag >= 0).ToArray();
         }
 
         [Fact]
@@ -239,9 +239,9 @@ namespace TaskVision.Tests
             ShowEvent page = OpenEvent(Screens.Start(), "מחנה קיץ");
             Screens.Click(page, "mnuMarkAll");
             Screens.Pump();
-            DataGridView grid = Screens.All(page).OfType<DataGridView>().Single();
+            DataGridView grid = Screens.Grid(page);
             int box = grid.Columns.Cast<DataGridViewColumn>().Single(c => c.HeaderText == "נבחר").Index;
-            Assert.Equal(new object[] { true, true, true }, MemberRows(page).Select(r => r.Cells[box].Value));
+            Assert.Equal(new object[] { true, true, true }, MemberRows(grid).Select(r => r.Cells[box].Value));
         }
 
         [Fact]
@@ -249,7 +249,7 @@ namespace TaskVision.Tests
         {
             MainForm main = Screens.Start();
             ShowEvent page = OpenEvent(main, "מחנה קיץ");
-            DataGridView grid = Screens.All(page).OfType<DataGridView>().Single();
+            DataGridView grid = Screens.Grid(page);
             System.Action<int> doubleClick = delegate(int row)
             {
                 System.Drawing.Rectangle cell = grid.GetCellDisplayRectangle(grid.Columns.Count - 1, row, false);
@@ -262,7 +262,7 @@ namespace TaskVision.Tests
                 Screens.Pump();
             };
             doubleClick(0);
-            Assert.Equal(new[] { 1, 2 }, new[] { Screens.Tabs(main).TabCount, MemberRows(page).Length });
+            Assert.Equal(new[] { 1, 2 }, new[] { Screens.Tabs(main).TabCount, MemberRows(grid).Length });
             string last = (string)page.ExcelReportGrid.GetDataRow((int)grid.Rows[grid.Rows.Count - 1].Tag)["IsraelID"];
             doubleClick(grid.Rows.Count - 1);
             Assert.Equal("C" + last, Screens.Tabs(main).SelectedTab.Name);

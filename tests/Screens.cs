@@ -128,6 +128,14 @@ namespace TaskVision.Tests
             }
         }
 
+        /// <summary>
+        /// The DataGridView that shows a page's grid.
+        /// </summary>
+        public static DataGridView Grid(Control page)
+        {
+            return All(page).OfType<DataGridView>().Single();
+        }
+
         public static TabControl Tabs(MainForm main)
         {
             return Field<TabControl>(main, "tabPages");
