@@ -45,6 +45,7 @@ namespace DevExpress.XtraGrid
             m_Grid.CellValueChanged += new DataGridViewCellEventHandler(Grid_CellValueChanged);
             m_Grid.CellDoubleClick += new DataGridViewCellEventHandler(Grid_CellDoubleClick);
             m_Grid.ControlRemoved += new ControlEventHandler(Grid_ControlRemoved);
+            m_Grid.RowPostPaint += new DataGridViewRowPostPaintEventHandler(Grid_RowPostPaint);
             m_Grid.MouseDown += delegate(object sender, MouseEventArgs e) { if (m_MainView != null) m_MainView.RaiseMouseDown(ToGrid(e)); };
             m_Grid.MouseMove += delegate(object sender, MouseEventArgs e) { if (m_MainView != null) m_MainView.RaiseMouseMove(ToGrid(e)); };
             m_Grid.MouseUp += delegate(object sender, MouseEventArgs e)
@@ -202,9 +203,7 @@ namespace DevExpress.XtraGrid
                 row.Tag = handle;
                 if (view.IsGroupRow(handle))
                 {
-                    // The group's text goes into the first text column.
-                    int textColumn = Math.Max(0, columns.FindIndex(c => !(c.ColumnEdit is RepositoryItemCheckEdit)));
-                    row.Cells[textColumn].Value = new string(' ', 2 * view.GetRowLevel(handle)) + (view.GetRowExpanded(handle) ? "- " : "+ ") + view.GetRowGroupDisplayText(handle);
+                    // The group's caption is drawn across the row (Grid_RowPostPaint).
                     row.DefaultCellStyle.Font = new Font(m_Grid.Font, FontStyle.Bold);
                     ApplyStyle(row.DefaultCellStyle, Style("GroupRow"));
                     row.ReadOnly = true;
@@ -286,6 +285,31 @@ namespace DevExpress.XtraGrid
             IContainerControl container = m_Grid.GetContainerControl();
             if (e.Control.Focused && container != null && container.ActiveControl == e.Control)
                 m_Grid.Focus();
+        }
+
+        // A group row is one band across its shown cells, with the group's whole caption on the side
+        // of the grid's text, as the grid this stands in for draws it.
+        private void Grid_RowPostPaint(object sender, DataGridViewRowPostPaintEventArgs e)
+        {
+            DataGridViewRow row = m_Grid.Rows[e.RowIndex];
+            int handle = (int)row.Tag;
+            Rectangle[] cells = row.Cells.Cast<DataGridViewCell>().Select(c => m_Grid.GetCellDisplayRectangle(c.ColumnIndex, e.RowIndex, true)).Where(r => !r.IsEmpty).ToArray();
+            if (!m_MainView.IsGroupRow(handle) || cells.Length == 0)
+                return;
+            Rectangle band = Rectangle.FromLTRB(cells.Min(r => r.Left), e.RowBounds.Top, cells.Max(r => r.Right) - 1, e.RowBounds.Bottom - 1);
+            // Under Mono a row's inherited style leaves out the grid's colours; a cell's holds them.
+            DataGridViewCellStyle style = row.Cells[0].InheritedStyle;
+            bool selected = (e.State & DataGridViewElementStates.Selected) != 0;
+            using (Brush back = new SolidBrush(selected ? style.SelectionBackColor : style.BackColor))
+                e.Graphics.FillRectangle(back, band);
+            bool rightToLeft = RightToLeft == RightToLeft.Yes;
+            int indent = 4 + 16 * m_MainView.GetRowLevel(handle);
+            band.Width -= indent;
+            if (!rightToLeft)
+                band.X += indent;
+            TextFormatFlags flags = TextFormatFlags.VerticalCenter | TextFormatFlags.EndEllipsis | TextFormatFlags.NoPrefix | (rightToLeft ? TextFormatFlags.Right | TextFormatFlags.RightToLeft : TextFormatFlags.Left);
+            string caption = (m_MainView.GetRowExpanded(handle) ? "- " : "+ ") + m_MainView.GetRowGroupDisplayText(handle);
+            TextRenderer.DrawText(e.Graphics, caption, style.Font, band, selected ? style.SelectionForeColor : style.ForeColor, flags);
         }
 
         private void Grid_CellDoubleClick(object sender, DataGridViewCellEventArgs e)
