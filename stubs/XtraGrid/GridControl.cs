@@ -293,8 +293,10 @@ namespace DevExpress.XtraGrid
         {
             DataGridViewRow row = m_Grid.Rows[e.RowIndex];
             int handle = (int)row.Tag;
+            if (!m_MainView.IsGroupRow(handle))
+                return;
             Rectangle[] cells = row.Cells.Cast<DataGridViewCell>().Select(c => m_Grid.GetCellDisplayRectangle(c.ColumnIndex, e.RowIndex, true)).Where(r => !r.IsEmpty).ToArray();
-            if (!m_MainView.IsGroupRow(handle) || cells.Length == 0)
+            if (cells.Length == 0)
                 return;
             Rectangle band = Rectangle.FromLTRB(cells.Min(r => r.Left), e.RowBounds.Top, cells.Max(r => r.Right) - 1, e.RowBounds.Bottom - 1);
             // Under Mono a row's inherited style leaves out the grid's colours; a cell's holds them.
