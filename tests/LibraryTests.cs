@@ -47,6 +47,28 @@ namespace TaskVision.Tests
         }
 
         [Fact]
+        public void ProgressControlKeepsPercentOffFromTheDesigner()
+        {
+            ProgressControl progress = new ProgressControl();
+            progress.ShowPercent = false;
+            Assert.True(System.ComponentModel.TypeDescriptor.GetProperties(progress)["ShowPercent"].ShouldSerializeValue(progress));
+        }
+
+        [Fact]
+        public void ProgressControlPaintsASmallAverageOnAShortBar()
+        {
+            DataTable table = new DataTable();
+            table.Columns.Add("Progress", typeof(int));
+            table.Rows.Add(4);
+            ProgressControl progress = new ProgressControl();
+            progress.Size = new Size(112, 30);
+            progress.DataTable = table;
+            progress.DataMember = "Progress";
+            using (Bitmap bitmap = new Bitmap(112, 30))
+                progress.DrawToBitmap(bitmap, new Rectangle(0, 0, 112, 30));
+        }
+
+        [Fact]
         public void ChartItemHighlightBrightensAndCaps()
         {
             ChartItem item = new ChartItem("a", 1, Color.FromArgb(10, 100, 200, 3));

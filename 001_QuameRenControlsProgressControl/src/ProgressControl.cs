@@ -27,6 +27,8 @@ namespace QuameRen.Controls.ProgressControl
         {
             set
             {
+                if (m_DataView != null)
+                    m_DataView.ListChanged -= new ListChangedEventHandler(OnDataChanged);
                 m_DataView = value.DefaultView;
 
                 // Re-averages whenever rows in the table are added, removed or edited.
@@ -71,7 +73,7 @@ namespace QuameRen.Controls.ProgressControl
             }
         }
 
-        [Category("Appearance"), DefaultValue(false), Description("Show item percent.")]
+        [Category("Appearance"), DefaultValue(true), Description("Show item percent.")]
         public bool ShowPercent
         {
             get { return m_ShowPercent; }
@@ -111,8 +113,12 @@ namespace QuameRen.Controls.ProgressControl
         protected override void Dispose(bool disposing)
         {
             if (disposing)
+            {
                 if (!(components == null))
                     components.Dispose();
+                if (m_DataView != null)
+                    m_DataView.ListChanged -= new ListChangedEventHandler(OnDataChanged);
+            }
 
             base.Dispose(disposing);
         }
@@ -171,8 +177,9 @@ namespace QuameRen.Controls.ProgressControl
             if (m_Value > 0)
             {
                 // The fill height is a share of the inner rectangle. With a height of 92 and a
-                // value of 50, it gives 46 pixels, drawn upward from the bottom.
-                int val = (Convert.ToInt32(Math.Round(rect.Height * m_Value / 100d)));
+                // value of 50, it gives 46 pixels, drawn upward from the bottom; a small value on a
+                // short bar still gets one pixel, since the gradient needs a height.
+                int val = Math.Max(1, Convert.ToInt32(Math.Round(rect.Height * m_Value / 100d)));
 
                 DrawBar
                 (
@@ -212,6 +219,8 @@ namespace QuameRen.Controls.ProgressControl
                     rect, color, GetHighlightColor(color), LinearGradientMode.Horizontal);
 
             g.FillRectangle(lgb, x, y, width, height);
+            lgb.Dispose();
+            sblock.Dispose();
         }
 
         private void DrawPercent(Graphics g, int x, int y, int width, int height)
@@ -219,14 +228,15 @@ namespace QuameRen.Controls.ProgressControl
             string text = m_Value.ToString() + "%";
             Size size = g.MeasureString(text, this.Font).ToSize();
 
-            g.DrawString
-            (
-                text,
-                Font,
-                new SolidBrush(ForeColor),
-                (float)(x + ((width - size.Width) / 2d)),
-                (float)(y + ((height - size.Height) / 2d))
-            );
+            using (SolidBrush brush = new SolidBrush(ForeColor))
+                g.DrawString
+                (
+                    text,
+                    Font,
+                    brush,
+                    (float)(x + ((width - size.Width) / 2d)),
+                    (float)(y + ((height - size.Height) / 2d))
+                );
         }
 
         /// <summary>
