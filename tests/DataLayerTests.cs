@@ -97,6 +97,7 @@ namespace TaskVision.Tests
             Assert.Equal(6, properties.מספר_חניכים_כולל);
             Assert.Equal(2, properties.מספר_בוגרים_בקן);
             Assert.Equal(4, properties.מספר_חניכים_בקן);
+            Ken1(ServiceData.SignIn()).CancelEvent(1);
         }
 
         [Fact]
@@ -157,7 +158,9 @@ namespace TaskVision.Tests
             layers.Add(1, new Layer(1, dataLayer.DsLookupTables.Layer.Rows[0]));
             kens.Add(1, Ken1(dataLayer));
             DateTime start = DateTime.Today.AddDays(30);
-            new Event("כנס", start, start.AddDays(2), start.AddDays(-5), "", 120, 100, 90, false, false, layers, regions, kens);
+            Event created = new Event("כנס", start, start.AddDays(2), start.AddDays(-5), "", 120, 100, 90, false, false, layers, regions, kens);
+            Assert.Equal(4, created.EventId);
+            Assert.Same(kens, created.Kens);
             DataRow inserted = dataLayer.GetOneEvent(4).DataSet.Tables[0].Rows[0];
             Assert.Equal(new object[] { "כנס", 120m, "1,", "", "1," }, new[] { inserted["EventName"], inserted["Price"], inserted["Layers"], inserted["Regions"], inserted["Kens"] });
 

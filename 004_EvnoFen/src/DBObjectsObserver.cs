@@ -64,7 +64,7 @@ namespace EvnoFen
                     {
                         // The constructor is matched on the exact runtime types of CtorParams; a
                         // null element, no matching constructor or a throwing constructor leaves
-                        // dbRtn null.
+                        // dbRtn null, and the failure goes to the error log.
                         pTypes[i] = CtorParams[i].GetType();
                     }
                     System.Reflection.ConstructorInfo ctor = DBObjectType.GetConstructor(pTypes);
@@ -74,7 +74,7 @@ namespace EvnoFen
                 }
                 catch (Exception ex)
                 {
-                    string strE = ex.Message;
+                    LogError.Write(ex.Message + Environment.NewLine + ex.StackTrace);
                 }
             }
 

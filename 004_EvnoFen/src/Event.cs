@@ -35,6 +35,10 @@ namespace EvnoFen
 			int EventID = -1;
 			DataLayerSingleton.Instance().InsertEvent(ref EventID, EventName, StartDate, EndDate, RegistrationEndDate, EventComments,
 														Price, MemPrice, BroPrice, IsAfterEndRegistrationStillOpen, IsSwimming, Layers, Regions, Kens);
+			m_PrimaryKey = EventID;
+			m_arrLayers = Layers;
+			m_arrRegions = Regions;
+			m_arrKens = Kens;
 		}
 		#region Methods
 
@@ -225,12 +229,13 @@ namespace EvnoFen
 				if (m_arrPeople == null)
 				{
 					EvnoFen.DataWS.DSPeopleInEvent ds = (EvnoFen.DataWS.DSPeopleInEvent)DataLayerSingleton.Instance().GetAllPeopleInEvent(EventId).DataSet;
-					// The table is created only after the fetch and cast succeed, so if either
-					// throws, the cache stays null and the next read tries again.
-					m_arrPeople = new Hashtable();
+					// The table is cached only once it is filled, so if the fetch, the cast or an
+					// Add throws, the cache stays null and the next read tries again.
+					Hashtable people = new Hashtable();
 
 					foreach(DataRow dr in ds.AllPeopleInEvent.Rows)
-						m_arrPeople.Add(dr["IsraelID"],dr);
+						people.Add(dr["IsraelID"],dr);
+					m_arrPeople = people;
 				}
 				return m_arrPeople;
 			}

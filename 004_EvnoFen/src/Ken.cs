@@ -15,7 +15,7 @@ namespace EvnoFen
 		/// <summary>
 		/// Looked up by EventId in CancelEvent; an id with no entry is ignored.
 		/// </summary>
-		private Hashtable m_arrEvents;
+		private Hashtable m_arrEvents = new Hashtable();
 		private Hashtable m_arrPeople;
 		private DataColumnCollection m_arrColumns;
         /// <summary>
@@ -50,7 +50,8 @@ namespace EvnoFen
 		
 		/// <summary>
 		/// Loaded on first read and cached, keyed by IsraelID. Hashtable.Add throws
-		/// ArgumentException if two rows share an IsraelID. This getter also fills m_arrColumns,
+		/// ArgumentException if two rows share an IsraelID, and nothing is cached then, so the
+		/// next read tries again. This getter also fills m_arrColumns,
 		/// which AvailableColumns relies on.
 		/// </summary>
 		public Hashtable Candidates
@@ -59,13 +60,14 @@ namespace EvnoFen
 			{
 				if (m_arrPeople == null)
 				{
-					m_arrPeople = new Hashtable();
+					Hashtable people = new Hashtable();
 					DSPeople candidateds = (DSPeople) DataLayerSingleton.Instance().GetPeople(KenId).DataSet;
 					foreach (DataRow candidate in candidateds.People.Rows)
 					{
-						m_arrPeople.Add(candidate["IsraelID"],(DataRow) candidate);
+						people.Add(candidate["IsraelID"],(DataRow) candidate);
 					}
 					m_arrColumns = candidateds.People.Columns;
+					m_arrPeople = people;
 				}
 				return m_arrPeople;
 			}
@@ -120,7 +122,7 @@ namespace EvnoFen
 		/// </summary>
 		private void SubstructColumns(Hashtable Columns, ref DataTable Candidates)
 		{
-			foreach (DataColumn column in Candidates.Columns)
+			foreach (DataColumn column in new ArrayList(Candidates.Columns))
 			{
 				if (!Columns.ContainsKey(column.ColumnName) && column.ColumnName!= "CANDIDATE_ID" && column.ColumnName != "SELECTED")
 				{

@@ -15,10 +15,12 @@ namespace EvnoFen
 				// WriteEntry needs the source registered against the Application log first.
 				if (System.Diagnostics.EventLog.SourceExists(c_EventSource))
 				{
-					System.Diagnostics.EventLog myLog = new System.Diagnostics.EventLog(c_LogName);
-					myLog.Source = c_EventSource;
+					using (System.Diagnostics.EventLog myLog = new System.Diagnostics.EventLog(c_LogName))
+					{
+						myLog.Source = c_EventSource;
 
-					myLog.WriteEntry(errorMessage, System.Diagnostics.EventLogEntryType.Error);
+						myLog.WriteEntry(errorMessage, System.Diagnostics.EventLogEntryType.Error);
+					}
 				}
 				else
 				{
