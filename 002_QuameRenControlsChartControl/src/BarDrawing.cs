@@ -44,7 +44,8 @@ namespace QuameRen.Controls.ChartControl
 		{
 			if ( rc.Width <= 1 | rc.Height <= 1 )
 				return;
-			g.DrawRectangle(new Pen(Color.DarkGray), rc);
+			using (Pen pen = new Pen(Color.DarkGray))
+				g.DrawRectangle(pen, rc);
 		}
 
 	}
