@@ -130,7 +130,10 @@ namespace TaskVision.Tests
         [Fact]
         public void DateTimePickerStartsMirrored()
         {
-            Assert.True(new fenbeMex.DateTimePicker().Mirrored);
+            fenbeMex.DateTimePicker picker = new fenbeMex.DateTimePicker();
+            Assert.True(picker.Mirrored);
+            picker.Mirrored = false;
+            Assert.True(System.ComponentModel.TypeDescriptor.GetProperties(picker)["Mirrored"].ShouldSerializeValue(picker));
         }
     }
 }

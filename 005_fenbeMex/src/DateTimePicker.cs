@@ -13,8 +13,7 @@ namespace fenbeMex
 
         public DateTimePicker()
         {
-            // Starts mirrored even though the Mirrored attribute declares false as its default
-            // value.
+            // Starts mirrored, the default that the Mirrored attribute declares.
             this.Mirrored = true;
         }
 
@@ -32,7 +31,7 @@ namespace fenbeMex
         [System.ComponentModel.Category("Appearance"),
         System.ComponentModel.Description("Change to the right-to-left layout."),
         System.ComponentModel.Localizable(true),
-        System.ComponentModel.DefaultValue(false),
+        System.ComponentModel.DefaultValue(true),
         System.ComponentModel.Browsable(true)]
         public bool Mirrored
         {

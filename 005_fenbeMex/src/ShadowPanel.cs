@@ -45,7 +45,10 @@ namespace fenbeMex
         private void SetControlShadowBitmap(Control control) 
         {
             Bitmap bitmap = CalculateControlShadow(control);
+            Bitmap old = (Bitmap)m_controlBitmaps[control];
             m_controlBitmaps[control] = bitmap;
+            if (old != null)
+                old.Dispose();
         }
         
         //PAINT THE SHADOWS
@@ -84,6 +87,7 @@ namespace fenbeMex
                     //DRAW A RECTANGLE
                     graphics.DrawRectangle(pen, m_nShadowWidth + i, m_nShadowWidth + i, control.Width - 2 * i - 1, control.Height - 2 * i - 1);
                 }
+                pen.Dispose();
             }
             else
             {
@@ -112,6 +116,8 @@ namespace fenbeMex
                     //FILL REGION
                     graphics.FillRegion(brush, newRegion);
                 }
+                brush.Dispose();
+                newRegion.Dispose();
             }
             graphics.Dispose();
             return bitmap;
@@ -143,6 +149,17 @@ namespace fenbeMex
 
             //BASE ON CONTROL ADDED
             base.OnControlAdded(e);
+        }
+
+        //CONTROL REMOVED: UNDO WHAT OnControlAdded SUBSCRIBED AND DROP ITS SHADOW
+        protected override void OnControlRemoved(ControlEventArgs e)
+        {
+            if (e.Control is IPressable)
+                (e.Control as IPressable).ePressedChanged -= new EventHandler(OnPressedChanged);
+            e.Control.SizeChanged -= new EventHandler(OnControlSizeChanged);
+            e.Control.VisibleChanged -= new EventHandler(OnVisibleChanged);
+            m_controlBitmaps.Remove(e.Control);
+            base.OnControlRemoved(e);
         }
 
         //WHEN A CONTROL CHANGES SIZE THEN EVENT CALLS FOR RECREATE THE BITMAP OF SHADOW
@@ -215,8 +232,8 @@ namespace fenbeMex
         public Color ShadowColor
         {
             get { return m_color; }
-            // Bitmaps already cached keep the old color until their control changes size.
-            set { m_color = value;}
+            // The cached bitmaps have the old color, so they are built again on the next paint.
+            set { m_color = value; m_controlBitmaps.Clear(); Invalidate(); }
         }
 
         [
@@ -227,8 +244,17 @@ namespace fenbeMex
         public byte ShadowWidth
         {
             get { return m_nShadowWidth; }
-            // Bitmaps already cached keep the old width until their control changes size.
-            set { m_nShadowWidth = value;}
+            // The cached bitmaps are built again on the next paint, and pressed controls move to
+            // the new width so that releasing them moves them back by as much.
+            set
+            {
+                foreach (Control control in Controls)
+                    if (control is IPressable && (control as IPressable).bPressed)
+                        control.Location = new System.Drawing.Point(control.Location.X + value - m_nShadowWidth, control.Location.Y + value - m_nShadowWidth);
+                m_nShadowWidth = value;
+                m_controlBitmaps.Clear();
+                Invalidate();
+            }
         }
     }
 }

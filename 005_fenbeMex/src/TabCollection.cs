@@ -90,7 +90,10 @@ namespace fenbeMex
 			}
 			set
 			{
+				Tab old = (Tab)List[index];
 				List[index] = value;
+				RaiseTabRemovedEvent(old);
+				RaiseTabAddedEvent(value);
 			}
 		}
 	}
