@@ -91,6 +91,34 @@ namespace TaskVision.Tests
             Assert.Equal(6, rows.Length);
         }
 
+        internal static GridView GroupedWithSummaries(SummaryItemShowStyle style)
+        {
+            GridView view = Grid(Members());
+            view.Columns["Ken"].GroupIndex = 0;
+            view.GroupSummary.Add(SummaryItemType.Count, "Name", view.Columns["Name"], style);
+            view.GroupSummary.Add(SummaryItemType.Count, "Name", view.Columns["Name"], style);
+            return view;
+        }
+
+        [Fact]
+        public void GroupSummariesGetARowUnderEachGroup()
+        {
+            string file = Workbook.NewFile();
+            Assert.True(new bririDex.CExporter().CreateGridReport(GroupedWithSummaries(SummaryItemShowStyle.Manual), false, "", "", file, Workbook.Template()));
+            string[][] rows = Workbook.Read(file);
+            Assert.Equal(new[] { null, null, "2" }, rows[2]);
+            Assert.Equal(new[] { null, "14", "נועה" }, rows[3]);
+            Assert.Equal(new[] { null, null, "1" }, rows[6]);
+            Assert.Equal(new[] { null, "15", "דניאל" }, rows[7]);
+
+            file = Workbook.NewFile();
+            ArrayList sheets = new ArrayList { new ArrayList { GroupedWithSummaries(SummaryItemShowStyle.Manual), "סוף" }, new ArrayList { "כותרת בלבד" } };
+            Assert.True(new bririDex.CExporter().CreateMultiGridReport(sheets, new ArrayList { "א", "ב" }, false, "", "", file, Workbook.Template()));
+            Assert.Equal(new[] { null, "15", "דניאל" }, Workbook.Read(file, 0)[7]);
+            Assert.Equal("סוף", Workbook.Read(file, 0)[9][0]);
+            Assert.Equal("כותרת בלבד", Workbook.Read(file, 1)[0][0]);
+        }
+
         [Fact]
         public void EmptyGridWritesNothing()
         {

@@ -108,6 +108,7 @@ namespace bririDex
                 arrNames[i] = arrNames[i].ToString().Replace("[", "");
                 arrNames[i] = arrNames[i].ToString().Replace("]", "");
                 arrNames[i] = arrNames[i].ToString().Replace("?", "");
+                arrNames[i] = arrNames[i].ToString().Replace(":", "");
                 arrNames[i] = arrNames[i].ToString().Replace(".", "");
                 if (arrNames[i].ToString().Length > 31) arrNames[i] = arrNames[i].ToString().Substring(0, 31);
             }
@@ -189,11 +190,13 @@ namespace bririDex
                 {
                     // OpenFile creates or truncates the chosen file, checking that the path can be
                     // written before Excel runs. Any exception leaves myStream null, and the
-                    // method returns false without a message.
+                    // method tells the user and returns false.
                     myStream = s1.OpenFile();
                 }
                 catch
                 {
+                    fenbeMex.MessageDialog.Instance.ShowMessage("שים לב!", "לא ניתן ליצא ל-Excel\nמכיוון שלא ניתן לכתוב לקובץ שנבחר.",
+                        fenbeMex.MessageDialogType.Error);
                 }
                 if (myStream != null)
                 {
@@ -260,6 +263,8 @@ namespace bririDex
                 }
                 catch
                 {
+                    fenbeMex.MessageDialog.Instance.ShowMessage("שים לב!", "לא ניתן ליצא ל-Excel\nמכיוון שלא ניתן לכתוב לקובץ שנבחר.",
+                        fenbeMex.MessageDialogType.Error);
                 }
                 if (myStream != null)
                 {
@@ -358,8 +363,9 @@ namespace bririDex
             // column 1 to 3, and column 2 to 2.
             int totalcols = gridView1.GroupedColumnCount + gridView1.VisibleColumnCount;
 
-            // One array row per grid row handle; footer rows are counted in the height.
-            object[,] dataholder = new object[gridView1.RowCount + gridView1.FooterRowCount, totalcols];
+            // One array row per grid row handle, and room for a summary row under each group row;
+            // footer rows are counted in the height.
+            object[,] dataholder = new object[2 * gridView1.RowCount + gridView1.FooterRowCount, totalcols];
             #endregion
 
             #region "create view"
@@ -456,17 +462,17 @@ namespace bririDex
             }
 
             thisRange = theSheet.get_Range("A2", objOpt);
-            thisRange = thisRange.get_Resize(gridView1.RowCount + gridView1.FooterRowCount, totalcols);
+            thisRange = thisRange.get_Resize(gridView1.RowCount + gridView1.FooterRowCount + summaryrows, totalcols);
             thisRange.Borders.LineStyle = Excel.XlLineStyle.xlContinuous;
             thisRange.Borders.Weight = Excel.XlBorderWeight.xlThick;
-            if (gridView1.RowCount + gridView1.FooterRowCount > 1) thisRange.Borders[Excel.XlBordersIndex.xlInsideHorizontal].Weight = Excel.XlBorderWeight.xlThin;
+            if (gridView1.RowCount + gridView1.FooterRowCount + summaryrows > 1) thisRange.Borders[Excel.XlBordersIndex.xlInsideHorizontal].Weight = Excel.XlBorderWeight.xlThin;
             if (totalcols > 1) thisRange.Borders[Excel.XlBordersIndex.xlInsideVertical].Weight = Excel.XlBorderWeight.xlThin;
-            // dataholder has exactly this range's size, so each array cell maps to one sheet cell
-            // starting under the header.
+            // The range holds the grid's rows and the summary rows, so each array cell it covers
+            // maps to one sheet cell starting under the header; the array's unused rows are left out.
             thisRange.Value2 = dataholder;
 
             thisRange = theSheet.get_Range("A1", objOpt);
-            thisRange = thisRange.get_Resize(gridView1.RowCount + gridView1.FooterRowCount + 1, totalcols);
+            thisRange = thisRange.get_Resize(gridView1.RowCount + gridView1.FooterRowCount + summaryrows + 1, totalcols);
             // AutoFit covers the header row as well, hence the + 1.
             thisRange.Columns.AutoFit();
 
@@ -583,6 +589,7 @@ namespace bririDex
             release(objSheets);
             objBook.Close(false, objOpt, objOpt);
             release(objBook);
+            release(objBooks);
             return b;
         }
 
@@ -767,11 +774,11 @@ namespace bririDex
                 }
                 catch { }
                 theSheet.Name = names[i].ToString();
-                // This method never calls SaveCopyAs itself. CreateMultiGridReportSheet rewrites
-                // the file each time a sheet holds a grid with data, so the file on disk reflects
-                // the book as of the last such sheet.
+                // CreateMultiGridReportSheet rewrites the file each time a sheet holds a grid
+                // with data; the save below then writes the whole book, text-only sheets included.
                 b &= CreateMultiGridReportSheet((ArrayList)dataSheetList[i], ref theSheet, landscape, reportname, systemname, filename, templatepath);
             }
+            objBook.SaveCopyAs(filename);
 
             for (i = 0; i < dataSheetList.Count; i++)
             {
@@ -783,6 +790,7 @@ namespace bririDex
             release(objSheets);
             objBook.Close(false, objOpt, objOpt);
             release(objBook);
+            release(objBooks);
             return b;
         }
 
@@ -840,21 +848,20 @@ namespace bririDex
                         grpfrmt = gridView1.GroupFormat;
                         object val;
 
-                        Excel.Worksheet firstSheet = null;
-                        // Orientation, header and right-to-left are set on the book's first sheet,
-                        // whatever sheet theSheet is. objSheets is also fetched again here.
+                        // Orientation, header and right-to-left are set on the sheet being built.
+                        // objSheets is also fetched again here.
                         objSheets = objBook.Worksheets;
-                        firstSheet = (Excel.Worksheet)objSheets.get_Item(1);
                         bool bo = (gridView1.GridControl.RightToLeft == System.Windows.Forms.RightToLeft.Yes);
-                        firstSheet.DisplayRightToLeft = bo;
+                        theSheet.DisplayRightToLeft = bo;
                         try
                         {
-                            firstSheet.PageSetup.Orientation = landscape ? Excel.XlPageOrientation.xlLandscape : Excel.XlPageOrientation.xlPortrait;
-                            firstSheet.PageSetup.CenterHeader = "&14" + reportname + "\n" + systemname;
+                            theSheet.PageSetup.Orientation = landscape ? Excel.XlPageOrientation.xlLandscape : Excel.XlPageOrientation.xlPortrait;
+                            theSheet.PageSetup.CenterHeader = "&14" + reportname + "\n" + systemname;
                         }
                         catch { }
 
-                        object[,] dataholder = new object[gridView1.RowCount + gridView1.FooterRowCount, totalcols];
+                        // Room for a summary row under each group row, as in CreateGridReport.
+                        object[,] dataholder = new object[2 * gridView1.RowCount + gridView1.FooterRowCount, totalcols];
 
                         #endregion
 
@@ -942,16 +949,16 @@ namespace bririDex
                         }
 
                         thisRange = theSheet.get_Range("A" + (y + 1).ToString(), objOpt);
-                        thisRange = thisRange.get_Resize(gridView1.RowCount + gridView1.FooterRowCount, totalcols);
+                        thisRange = thisRange.get_Resize(gridView1.RowCount + gridView1.FooterRowCount + colcounter, totalcols);
                         thisRange.Borders.LineStyle = Excel.XlLineStyle.xlContinuous;
                         thisRange.Borders.Weight = Excel.XlBorderWeight.xlThick;
-                        if (gridView1.RowCount + gridView1.FooterRowCount > 1) thisRange.Borders[Excel.XlBordersIndex.xlInsideHorizontal].Weight = Excel.XlBorderWeight.xlThin;
+                        if (gridView1.RowCount + gridView1.FooterRowCount + colcounter > 1) thisRange.Borders[Excel.XlBordersIndex.xlInsideHorizontal].Weight = Excel.XlBorderWeight.xlThin;
                         if (totalcols > 1) thisRange.Borders[Excel.XlBordersIndex.xlInsideVertical].Weight = Excel.XlBorderWeight.xlThin;
                         thisRange.Value2 = dataholder;
-                        // The next block starts after the header, the data rows and one blank row.
-                        // Example: y = 1 with 10 rows and no footer puts the header in row 1, data
-                        // in rows 2 to 11, and the next block at row 13.
-                        y += gridView1.RowCount + gridView1.FooterRowCount + 2;
+                        // The next block starts after the header, the data and summary rows and one
+                        // blank row. Example: y = 1 with 10 rows, no footer and no summaries puts the
+                        // header in row 1, data in rows 2 to 11, and the next block at row 13.
+                        y += gridView1.RowCount + gridView1.FooterRowCount + colcounter + 2;
                         // The AutoFit width uses all columns of the grid, hidden ones included.
                         if (gridView1.Columns.Count > x) x = gridView1.Columns.Count;
 
