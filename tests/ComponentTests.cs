@@ -41,6 +41,36 @@ namespace TaskVision.Tests
         }
 
         [Fact]
+        public void ExporterPutsGroupSummariesUnderTheirBoldGroupRows()
+        {
+            string file = Workbook.NewFile();
+            Assert.True(new CExporter().CreateGridReport(ExportTests.GroupedWithSummaries(DevExpress.XtraGrid.SummaryItemShowStyle.GroupRow), false, "", "", file, "Components/Report.xlt", true));
+            string[][] rows = Workbook.Read(file);
+            Assert.Equal(new[] { null, null, "1" }, rows[6]);
+            Assert.Equal(new[] { "3", "15", "דניאל" }, rows[7]);
+            using (FileStream stream = File.OpenRead(file))
+            {
+                NPOI.HSSF.UserModel.HSSFWorkbook book = new NPOI.HSSF.UserModel.HSSFWorkbook(stream);
+                Func<int, bool> bold = r => book.GetSheetAt(0).GetRow(r).GetCell(2).CellStyle.GetFont(book).IsBold;
+                Assert.Equal(new[] { true, false, false, false, true, false }, new[] { 1, 2, 3, 4, 5, 6 }.Select(bold));
+            }
+
+            file = Workbook.NewFile();
+            ArrayList sheets = new ArrayList { new ArrayList { ExportTests.GroupedWithSummaries(DevExpress.XtraGrid.SummaryItemShowStyle.GroupRow) }, new ArrayList { "כותרת בלבד" } };
+            Assert.True(new CExporter().CreateMultiGridReport(sheets, new ArrayList { "קבוצה: א", "ב" }, false, "", "", file, "Components/Report.xlt"));
+            Assert.Equal(new[] { "קבוצה א", "ב" }, Workbook.SheetNames(file));
+            Assert.Equal(new[] { null, "15", "דניאל" }, Workbook.Read(file, 0)[7]);
+            Assert.Equal("כותרת בלבד", Workbook.Read(file, 1)[0][0]);
+
+            // A report that fails while it is written leaves no book open and the grid updating.
+            CExporter exporter = new CExporter();
+            GridView view = ExportTests.GroupedWithSummaries(DevExpress.XtraGrid.SummaryItemShowStyle.GroupRow);
+            Assert.ThrowsAny<IOException>(() => exporter.CreateGridReport(view, false, "", "", Path.Combine(file, "x.xls"), "Components/Report.xlt", true));
+            Assert.Equal(0, Screens.Field<int>(view, "m_UpdateLevel"));
+            Assert.Equal(0, Screens.Field<Microsoft.Office.Interop.Excel.ApplicationClass>(exporter, "objExcel").Workbooks.Count);
+        }
+
+        [Fact]
         public void ImportTemplateAndTheMissingJetProvider()
         {
             DateTime before = DateTime.Now.AddSeconds(-1);
@@ -152,17 +182,19 @@ namespace TaskVision.Tests
             table.Columns.Add("שם");
             table.Columns.Add("הערות");
             for (int i = 0; i < 60; i++)
-                table.Rows.Add("חניך " + i, "");
+                table.Rows.Add("חניך " + i + " עם שם ארוך בהרבה מרוחב העמודה", "");
             DataGridView grid = new DataGridView();
             grid.Columns.Add("שם", "שם");
             grid.Columns.Add("הערות", "הערות");
-            grid.Width = 2000;
+            grid.Columns["הערות"].Width = 1900;
+            grid.Width = 500;
 
             PrintDocument document = new PrintDocument();
             DataGridPrinter printer = new DataGridPrinter(grid, document, table);
-            // The grid is wider than the page, so the notes column gives up the difference.
+            // The columns are wider than the page, so the notes column gives up the difference.
             Assert.True(Screens.Field<bool>(printer, "m_IsTooWide"));
             Assert.Equal(2000 - (document.DefaultPageSettings.PaperSize.Height - 100), Screens.Field<int>(printer, "m_AdjColumnBy"));
+            int right = 50 + Screens.Field<int>(printer, "m_PageWidthMinusMargins");
 
             int pages = 0;
             using (Bitmap page = new Bitmap(1200, 900))
@@ -175,6 +207,10 @@ namespace TaskVision.Tests
                     pages++;
                     printer.PageNumber++;
                 }
+                // Nothing is drawn past the right margin, long names included.
+                for (int x = right + 2; x < page.Width; x++)
+                    for (int y = 0; y < page.Height; y++)
+                        Assert.Equal(0, page.GetPixel(x, y).A);
             }
             Assert.True(pages > 1);
             Assert.Equal(60, printer.RowCount);

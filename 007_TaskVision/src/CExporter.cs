@@ -46,7 +46,7 @@ namespace TaskVision
         }
 
 		/// <summary>
-		/// Removes the characters Excel rejects in sheet names (/ \ * [ ] ?), and also '.', then
+		/// Removes the characters Excel rejects in sheet names (/ \ * [ ] ? :), and also '.', then
 		/// cuts the name to Excel's 31-character limit. The caller's list is changed in place.
 		/// </summary>
 		private void CheckSheetNames(ArrayList arrNames)
@@ -59,6 +59,7 @@ namespace TaskVision
                 arrNames[i] = arrNames[i].ToString().Replace("[", "");
                 arrNames[i] = arrNames[i].ToString().Replace("]", "");
                 arrNames[i] = arrNames[i].ToString().Replace("?", "");
+                arrNames[i] = arrNames[i].ToString().Replace(":", "");
                 arrNames[i] = arrNames[i].ToString().Replace(".", "");
                 if (arrNames[i].ToString().Length > 31)
                     arrNames[i]=arrNames[i].ToString().Substring(0, 31);
@@ -87,181 +88,192 @@ namespace TaskVision
 			gridView1.ExpandAllGroups();
 			gridView1.GridControl.BeginUpdate();
 			previousgrouping=gridView1.GroupFormat;
-
-
-			objSheets = objBook.Worksheets;
-			objSheet = (Excel.Worksheet)objSheets.get_Item(1);
-			objSheet.DisplayRightToLeft=gridView1.GridControl.RightToLeft==RightToLeft.Yes?true:false;
 			try
 			{
-				objSheet.PageSetup.Orientation= landscape ? Excel.XlPageOrientation.xlLandscape : Excel.XlPageOrientation.xlPortrait;
-				objSheet.PageSetup.CenterHeader ="&14" + reportname + "\n"+systemname;
-			}
-			catch{}
-			int i;
-			// The counter adds one extra column at index 0, which holds a running number for data
-			// rows only.
-			int counter = ShowCounter? 1: 0;
-			int counterrow=1;
-			// Each group level adds these seven spaces in front of the group text. Example: a
-			// level 2 group is prefixed with 14 spaces.
-			string _leveler="       ";
-			int numbersplit=0;
-			int colsize=gridView1.VisibleColumnCount+counter;
 
-            object[,] objData = new object[gridView1.RowCount + gridView1.FooterRowCount, colsize];
-			int v=0;
-			int vv=0;
-			for(v=0;v<gridView1.RowCount+gridView1.FooterRowCount;v++)
-			{
-				
-				// Maps the visible index to a row handle. An invalid handle leaves that array row
-				// empty.
-				int rowHan=gridView1.Columns.ColumnView.GetVisibleRowHandle(v);
-                if (rowHan != DevExpress.XtraGrid.GridControl.InvalidRowHandle)
-                {
-                    object temp;
-                    int tempint;
-                    if (gridView1.IsGroupRow(rowHan))
-                    {
-                        temp = gridView1.GetRowGroupDisplayText(rowHan);
-                        tempint = gridView1.GetRowLevel(rowHan);
-                        for (i = 1; i <= tempint; i++)
-                            temp = _leveler + temp;
-                        objData[v + vv, 0] = temp;
-                        Hashtable htr = gridView1.GetGroupSummaryValues(rowHan);
-                        int htrcount = 0;
-                        if (htr != null)
-                            htrcount = htr.Count / 2;
-                        // When a group row has summaries, vv shifts every later row down by one,
-                        // so the summaries sit on the row after the group caption. Example: a
-                        // group at v = 3 puts its caption at row 3, its summaries at row 4, and
-                        // grid row v = 4 at row 5.
-                        if (htrcount > 0)
-                            vv++;
-                        if (htr != null)
-                            foreach (System.Collections.DictionaryEntry de in htr)
-                            {
-                                DevExpress.XtraGrid.GridSummaryItem gs = (DevExpress.XtraGrid.GridSummaryItem)de.Key;
-                                if (gs.ShowStyle == DevExpress.XtraGrid.SummaryItemShowStyle.GroupRow)
-                                    if (gs.ShowInColumn.VisibleIndex >= 0)
-                                        objData[v + vv, colsize - (gs.ShowInColumn.VisibleIndex + 1)] = de.Value.ToString();
-                                    else
-                                        objData[v + vv, gs.ShowInColumn.GroupIndex] = de.Value.ToString();
-                            }
-                    }
-                    else
-                    {
-                        temp = "";
-                        for (i = 0; i < gridView1.VisibleColumnCount; i++)
-                        {
-                            temp = gridView1.GetRowCellDisplayText(rowHan, gridView1.GetVisibleColumn(i));
-                            // Columns are written in reverse: visible column i goes to index
-                            // colsize - 1 - i. Example: 3 visible columns with the counter gives
-                            // colsize 4, so column 0 goes to D, column 2 to B and the counter to
-                            // A.
-                            tempint = colsize - 1 - i;
-                            objData[v + vv, tempint] = temp;
-                        }
-                        if (ShowCounter)
-                        {
-                            objData[v + vv, 0] = counterrow.ToString();
-                            counterrow++;
-                        }
-                    }
-                }
-			}
-			object[] objHeaders = new object[colsize];
-			for(i=0;i<colsize;i++)
-				objHeaders[i]=null;
-			i=0;
-			// Column 0 gets the counter label plus " » " and each group column caption, so its
-			// header shows the grouping chain. Without the counter, index 0 is also the last
-			// visible column's slot, and the caption loop below overwrites this text.
-			objHeaders[0]="מס\"ד";
-			for(v=0;v<gridView1.Columns.ColumnView.GroupedColumnCount;v++)
-			{
-				objHeaders[0]+=" » "+gridView1.GetGroupColumn(v).Caption;
-				i++;
-			}
-			i=0;
-			for(v=0;v<gridView1.VisibleColumnCount;v++)
-			{
-				
-					objHeaders[colsize-1-i]=gridView1.GetVisibleColumn(v).Caption;
-					i++;
-			}
-			objResizeRange = objSheet.get_Range("A1",objOpt).get_Resize(1,colsize); 
-			objResizeRange.Borders.LineStyle = Excel.XlLineStyle.xlContinuous;
-			objResizeRange.Borders.Weight=Excel.XlBorderWeight.xlThick;
-			if (colsize > 1)
-					objResizeRange.Borders[Excel.XlBordersIndex.xlInsideVertical].Weight = Excel.XlBorderWeight.xlThick;  
-			objResizeRange.Borders.ColorIndex=1;
-			objResizeRange.Interior.ColorIndex = 37;        
-			objResizeRange.Value2= objHeaders;
 
-			objResizeRange = objSheet.get_Range("A2",objOpt).get_Resize(gridView1.RowCount+gridView1.FooterRowCount,colsize); 
-			objResizeRange.Borders.LineStyle = Excel.XlLineStyle.xlContinuous;
-			objResizeRange.Borders.Weight=Excel.XlBorderWeight.xlThick;
-			if ((gridView1.RowCount+gridView1.FooterRowCount) > 1)
-				objResizeRange.Borders[Excel.XlBordersIndex.xlInsideHorizontal].Weight = Excel.XlBorderWeight.xlThin;  
-			if (colsize > 1)
-				objResizeRange.Borders[Excel.XlBordersIndex.xlInsideVertical].Weight = Excel.XlBorderWeight.xlThin; 
-			// One Value2 assignment writes the whole 2-D array in a single call. The array's
-			// dimensions must match the resized range.
-			objResizeRange.Value2= objData;
-			for(i=0;i<gridView1.RowCount;i++)
-			{
-				int rowHan=gridView1.Columns.ColumnView.GetVisibleRowHandle(i);
-                if (rowHan != DevExpress.XtraGrid.GridControl.InvalidRowHandle)
-				if (gridView1.IsGroupRow(rowHan))
+				objSheets = objBook.Worksheets;
+				objSheet = (Excel.Worksheet)objSheets.get_Item(1);
+				objSheet.DisplayRightToLeft=gridView1.GridControl.RightToLeft==RightToLeft.Yes?true:false;
+				try
 				{
-					int tempint = gridView1.GetRowLevel(rowHan);
-					// Row i + 2 is used because the header takes Excel row 1 and Excel rows start
-					// at 1. Example: visible row 0 is shaded at A2.
-					objResizeRange = objSheet.get_Range("A"+Convert.ToString(i+2),objOpt).get_Resize(1,colsize); 
-					objResizeRange.Interior.ColorIndex = 37;        
-					objResizeRange.Font.Bold=true;
+					objSheet.PageSetup.Orientation= landscape ? Excel.XlPageOrientation.xlLandscape : Excel.XlPageOrientation.xlPortrait;
+					objSheet.PageSetup.CenterHeader ="&14" + reportname + "\n"+systemname;
 				}
-			}
+				catch{}
+				int i;
+				// The counter adds one extra column at index 0, which holds a running number for data
+				// rows only.
+				int counter = ShowCounter? 1: 0;
+				int counterrow=1;
+				// Each group level adds these seven spaces in front of the group text. Example: a
+				// level 2 group is prefixed with 14 spaces.
+				string _leveler="       ";
+				int numbersplit=0;
+				int colsize=gridView1.VisibleColumnCount+counter;
+
+				// Room for a summary row under each group row, besides one row per row handle.
+	            object[,] objData = new object[2 * gridView1.RowCount + gridView1.FooterRowCount, colsize];
+				int v=0;
+				int vv=0;
+				for(v=0;v<gridView1.RowCount+gridView1.FooterRowCount;v++)
+				{
+				
+					// Maps the visible index to a row handle. An invalid handle leaves that array row
+					// empty.
+					int rowHan=gridView1.Columns.ColumnView.GetVisibleRowHandle(v);
+	                if (rowHan != DevExpress.XtraGrid.GridControl.InvalidRowHandle)
+	                {
+	                    object temp;
+	                    int tempint;
+	                    if (gridView1.IsGroupRow(rowHan))
+	                    {
+	                        temp = gridView1.GetRowGroupDisplayText(rowHan);
+	                        tempint = gridView1.GetRowLevel(rowHan);
+	                        for (i = 1; i <= tempint; i++)
+	                            temp = _leveler + temp;
+	                        objData[v + vv, 0] = temp;
+	                        Hashtable htr = gridView1.GetGroupSummaryValues(rowHan);
+	                        int htrcount = 0;
+	                        if (htr != null)
+	                            htrcount = htr.Count / 2;
+	                        // When a group row has summaries, vv shifts every later row down by one,
+	                        // so the summaries sit on the row after the group caption. Example: a
+	                        // group at v = 3 puts its caption at row 3, its summaries at row 4, and
+	                        // grid row v = 4 at row 5.
+	                        if (htrcount > 0)
+	                            vv++;
+	                        if (htr != null)
+	                            foreach (System.Collections.DictionaryEntry de in htr)
+	                            {
+	                                DevExpress.XtraGrid.GridSummaryItem gs = (DevExpress.XtraGrid.GridSummaryItem)de.Key;
+	                                if (gs.ShowStyle == DevExpress.XtraGrid.SummaryItemShowStyle.GroupRow)
+	                                    if (gs.ShowInColumn.VisibleIndex >= 0)
+	                                        objData[v + vv, colsize - (gs.ShowInColumn.VisibleIndex + 1)] = de.Value.ToString();
+	                                    else
+	                                        objData[v + vv, gs.ShowInColumn.GroupIndex] = de.Value.ToString();
+	                            }
+	                    }
+	                    else
+	                    {
+	                        temp = "";
+	                        for (i = 0; i < gridView1.VisibleColumnCount; i++)
+	                        {
+	                            temp = gridView1.GetRowCellDisplayText(rowHan, gridView1.GetVisibleColumn(i));
+	                            // Columns are written in reverse: visible column i goes to index
+	                            // colsize - 1 - i. Example: 3 visible columns with the counter gives
+	                            // colsize 4, so column 0 goes to D, column 2 to B and the counter to
+	                            // A.
+	                            tempint = colsize - 1 - i;
+	                            objData[v + vv, tempint] = temp;
+	                        }
+	                        if (ShowCounter)
+	                        {
+	                            objData[v + vv, 0] = counterrow.ToString();
+	                            counterrow++;
+	                        }
+	                    }
+	                }
+				}
+				object[] objHeaders = new object[colsize];
+				for(i=0;i<colsize;i++)
+					objHeaders[i]=null;
+				i=0;
+				// Column 0 gets the counter label plus " » " and each group column caption, so its
+				// header shows the grouping chain. Without the counter, index 0 is also the last
+				// visible column's slot, and the caption loop below overwrites this text.
+				objHeaders[0]="מס\"ד";
+				for(v=0;v<gridView1.Columns.ColumnView.GroupedColumnCount;v++)
+				{
+					objHeaders[0]+=" » "+gridView1.GetGroupColumn(v).Caption;
+					i++;
+				}
+				i=0;
+				for(v=0;v<gridView1.VisibleColumnCount;v++)
+				{
+				
+						objHeaders[colsize-1-i]=gridView1.GetVisibleColumn(v).Caption;
+						i++;
+				}
+				objResizeRange = objSheet.get_Range("A1",objOpt).get_Resize(1,colsize); 
+				objResizeRange.Borders.LineStyle = Excel.XlLineStyle.xlContinuous;
+				objResizeRange.Borders.Weight=Excel.XlBorderWeight.xlThick;
+				if (colsize > 1)
+						objResizeRange.Borders[Excel.XlBordersIndex.xlInsideVertical].Weight = Excel.XlBorderWeight.xlThick;  
+				objResizeRange.Borders.ColorIndex=1;
+				objResizeRange.Interior.ColorIndex = 37;        
+				objResizeRange.Value2= objHeaders;
+
+				objResizeRange = objSheet.get_Range("A2",objOpt).get_Resize(gridView1.RowCount+gridView1.FooterRowCount+vv,colsize); 
+				objResizeRange.Borders.LineStyle = Excel.XlLineStyle.xlContinuous;
+				objResizeRange.Borders.Weight=Excel.XlBorderWeight.xlThick;
+				if ((gridView1.RowCount+gridView1.FooterRowCount+vv) > 1)
+					objResizeRange.Borders[Excel.XlBordersIndex.xlInsideHorizontal].Weight = Excel.XlBorderWeight.xlThin;  
+				if (colsize > 1)
+					objResizeRange.Borders[Excel.XlBordersIndex.xlInsideVertical].Weight = Excel.XlBorderWeight.xlThin; 
+				// One Value2 assignment writes the whole 2-D array in a single call. The range
+				// holds the grid's rows and the vv summary rows; the array's unused rows are left out.
+				objResizeRange.Value2= objData;
+				int shifted=0;
+				for(i=0;i<gridView1.RowCount;i++)
+				{
+					int rowHan=gridView1.Columns.ColumnView.GetVisibleRowHandle(i);
+	                if (rowHan != DevExpress.XtraGrid.GridControl.InvalidRowHandle)
+					if (gridView1.IsGroupRow(rowHan))
+					{
+						int tempint = gridView1.GetRowLevel(rowHan);
+						// Row i + 2 is used because the header takes Excel row 1 and Excel rows start
+						// at 1, and the summary rows of earlier groups move it down. Example:
+						// visible row 0 is shaded at A2.
+						objResizeRange = objSheet.get_Range("A"+Convert.ToString(i+shifted+2),objOpt).get_Resize(1,colsize); 
+						objResizeRange.Interior.ColorIndex = 37;        
+						objResizeRange.Font.Bold=true;
+						Hashtable htr = gridView1.GetGroupSummaryValues(rowHan);
+						if (htr != null && htr.Count / 2 > 0)
+							shifted++;
+					}
+				}
 			
-			objResizeRange = objSheet.get_Range("A1",objOpt).get_Resize(gridView1.RowCount+gridView1.FooterRowCount+1,colsize); 
-			objResizeRange.Columns.AutoFit();
-			if (numbersplit > 0)
-			{
-				objResizeRange = objSheet.get_Range("A1",objOpt).get_Resize(gridView1.RowCount+gridView1.FooterRowCount,numbersplit); 
-				objResizeRange.Font.Bold=true;
-				objResizeRange.Borders[Excel.XlBordersIndex.xlEdgeRight].Weight =Excel.XlBorderWeight.xlMedium;
-				objResizeRange.Borders[Excel.XlBordersIndex.xlEdgeRight].LineStyle = Excel.XlLineStyle.xlDouble;
+				objResizeRange = objSheet.get_Range("A1",objOpt).get_Resize(gridView1.RowCount+gridView1.FooterRowCount+vv+1,colsize); 
+				objResizeRange.Columns.AutoFit();
+				if (numbersplit > 0)
+				{
+					objResizeRange = objSheet.get_Range("A1",objOpt).get_Resize(gridView1.RowCount+gridView1.FooterRowCount,numbersplit); 
+					objResizeRange.Font.Bold=true;
+					objResizeRange.Borders[Excel.XlBordersIndex.xlEdgeRight].Weight =Excel.XlBorderWeight.xlMedium;
+					objResizeRange.Borders[Excel.XlBordersIndex.xlEdgeRight].LineStyle = Excel.XlLineStyle.xlDouble;
+				}
+				// Selecting A1 makes the saved copy open at the top of the sheet.
+				objResizeRange = objSheet.get_Range("A1","A1");
+				objResizeRange.Select();
+				result=false;  
+
+				// SaveCopyAs writes the file without changing the open workbook's path. The workbook
+				// is then closed unsaved.
+				objBook.SaveCopyAs(filename);
+				result=true;
 			}
-			// Selecting A1 makes the saved copy open at the top of the sheet.
-			objResizeRange = objSheet.get_Range("A1","A1");
-			objResizeRange.Select();
-			result=false;  
-
-			// SaveCopyAs writes the file without changing the open workbook's path. The workbook
-			// is then closed unsaved.
-			objBook.SaveCopyAs(filename);
-			result=true;
-
-			//Release all objects
-			release(objResizeRange);
-			objResizeRange=null;
-			release(objSheet);
-			objSheet=null;
-			release(objSheets);
-			objSheets=null;
-			objBook.Close(false,objOpt,objOpt);
-			release(objBook);
-			objBook = null;
-			// Closes every workbook open in this Excel instance before its reference is released.
-			objBooks.Close();
-			release(objBooks);
-			objBooks=null;
-			gridView1.GroupFormat=previousgrouping;
-			// The grid is always left collapsed and is expanded again only when AutoExpand is set.
-			gridView1.CollapseAllGroups();
-			gridView1.GridControl.EndUpdate();
+			finally
+			{
+				//Release all objects
+				release(objResizeRange);
+				objResizeRange=null;
+				release(objSheet);
+				objSheet=null;
+				release(objSheets);
+				objSheets=null;
+				objBook.Close(false,objOpt,objOpt);
+				release(objBook);
+				objBook = null;
+				// Closes every workbook open in this Excel instance before its reference is released.
+				objBooks.Close();
+				release(objBooks);
+				objBooks=null;
+				gridView1.GroupFormat=previousgrouping;
+				// The grid is always left collapsed and is expanded again only when AutoExpand is set.
+				gridView1.CollapseAllGroups();
+				gridView1.GridControl.EndUpdate();
+			}
 			System.Threading.Thread.Sleep(TimeSpan.FromMilliseconds(50));
 			if (autoexpand)
 				gridView1.ExpandAllGroups();
@@ -306,6 +318,8 @@ namespace TaskVision
 				// exception escapes.
 				result&=CreateMultiGridReportSheet((ArrayList)(dataSheetList[i]), ref objSheet, landscape, reportname,systemname, filename, templatepath);
 			}
+			// Saved once more after the last sheet, so sheets without a grid are in the file too.
+			objBook.SaveCopyAs(filename);
 			for(i=0;i<dataSheetList.Count;i++)
 			{
 				objSheet = (Excel.Worksheet)objSheets.get_Item(i+1);
@@ -349,21 +363,20 @@ namespace TaskVision
 						previousgrouping=gridView1.GroupFormat;
 
 
-						Excel.Worksheet objSheet=null;
 						objSheets = objBook.Worksheets;
-						objSheet = (Excel.Worksheet)objSheets.get_Item(1);
-						objSheet.DisplayRightToLeft=gridView1.GridControl.RightToLeft==RightToLeft.Yes?true:false;
+						theSheet.DisplayRightToLeft=gridView1.GridControl.RightToLeft==RightToLeft.Yes?true:false;
 						try
 						{
-							objSheet.PageSetup.Orientation= landscape ? Excel.XlPageOrientation.xlLandscape : Excel.XlPageOrientation.xlPortrait;
-							objSheet.PageSetup.CenterHeader ="&14" + reportname + "\n"+systemname;
+							theSheet.PageSetup.Orientation= landscape ? Excel.XlPageOrientation.xlLandscape : Excel.XlPageOrientation.xlPortrait;
+							theSheet.PageSetup.CenterHeader ="&14" + reportname + "\n"+systemname;
 						} catch {}
 						int i;
 						// No counter column is used here. Grouped columns take the leftmost
 						// indices, and a group caption goes to the index equal to its level.
 						int colsize=gridView1.GroupedColumnCount+gridView1.VisibleColumnCount;
 
-						object[,] objData = new object[gridView1.RowCount+gridView1.FooterRowCount, colsize];
+						// Room for a summary row under each group row, as in CreateGridReport.
+						object[,] objData = new object[2*gridView1.RowCount+gridView1.FooterRowCount, colsize];
 						int v=0;
 						int vv=0;
 						for(v=0;v<gridView1.RowCount+gridView1.FooterRowCount;v++)
@@ -434,18 +447,18 @@ namespace TaskVision
 						objResizeRange.Value2=objHeaders;
 
 						int MyCurrentRow=rowposition+1;
-						objResizeRange = theSheet.get_Range("A"+MyCurrentRow.ToString(),objOpt).get_Resize(gridView1.RowCount+gridView1.FooterRowCount,colsize); 
+						objResizeRange = theSheet.get_Range("A"+MyCurrentRow.ToString(),objOpt).get_Resize(gridView1.RowCount+gridView1.FooterRowCount+vv,colsize); 
 						objResizeRange.Borders.LineStyle = Excel.XlLineStyle.xlContinuous;
 						objResizeRange.Borders.Weight=Excel.XlBorderWeight.xlThick;
-						if ((gridView1.RowCount+gridView1.FooterRowCount) > 1)
+						if ((gridView1.RowCount+gridView1.FooterRowCount+vv) > 1)
 							objResizeRange.Borders[Excel.XlBordersIndex.xlInsideHorizontal].Weight = Excel.XlBorderWeight.xlThin;  
 						if (colsize > 1)
 							objResizeRange.Borders[Excel.XlBordersIndex.xlInsideVertical].Weight = Excel.XlBorderWeight.xlThin; 
 						objResizeRange.Value2= objData;
-						// Each block takes a header row, its data rows and one blank row. Example:
-						// starting at row 1 with 5 rows gives header 1, data 2 to 6, a blank row
-						// 7, and the next block at 8.
-						rowposition+=gridView1.RowCount+gridView1.FooterRowCount+2;
+						// Each block takes a header row, its data and summary rows and one blank row.
+						// Example: starting at row 1 with 5 rows and no summaries gives header 1,
+						// data 2 to 6, a blank row 7, and the next block at 8.
+						rowposition+=gridView1.RowCount+gridView1.FooterRowCount+vv+2;
 						if (gridView1.Columns.Count>maxcolcount)
 							maxcolcount=gridView1.Columns.Count;
 						
@@ -460,8 +473,8 @@ namespace TaskVision
 					objResizeRange.Columns.AutoFit();
 					if (inputGrids.Count > 1)
 						this.objExcel.ActiveWindow.FreezePanes=false;
-					// Each sheet that has a grid saves the whole workbook as it stands. The last
-					// such save holds every sheet, and if no sheet has a grid, no file is written.
+					// Each sheet that has a grid saves the whole workbook as it stands;
+					// CreateMultiGridReport saves it once more after the last sheet.
 					objBook.SaveCopyAs(filename);
 				}
 			}

@@ -52,20 +52,20 @@ namespace TaskVision
             // However, if a column is too big to fit on the page, we need to determine how many columns
             // to print per page based on the page's width.
 
-            if (m_DataGridView.Width > m_PageWidthMinusMargins)
+            if (m_DataGridViewWidth > m_PageWidthMinusMargins)
             {
                 // adjust by how many pixels per page are needed to print all the columns
-                m_AdjColumnBy = m_DataGridView.Width - m_PageWidthMinusMargins;
+                m_AdjColumnBy = m_DataGridViewWidth - m_PageWidthMinusMargins;
                 // Only the "הערות" column gets this adjustment, so the whole overflow comes off
-                // that one column; e.g. grid 1200, usable 1000 shrinks it by 200.
+                // that one column; e.g. columns of 1200, usable 1000 shrinks it by 200.
                 m_DataGridViewWidth = m_DataGridViewWidth - m_AdjColumnBy;
                 m_IsTooWide = true;
             }
             else //it fits on the paper ok
             {
                 // Here the slack is positive and is given to the "הערות" column so the table fills
-                // the page width; e.g. usable 1000, grid 900 widens it by 100.
-                m_AdjColumnBy = m_PageWidthMinusMargins - m_DataGridView.Width;
+                // the page width; e.g. usable 1000, columns of 900 widens it by 100.
+                m_AdjColumnBy = m_PageWidthMinusMargins - m_DataGridViewWidth;
                 m_DataGridViewWidth = m_DataGridViewWidth + m_AdjColumnBy;
                 m_IsTooWide = false;
             }
@@ -97,15 +97,16 @@ namespace TaskVision
             // Band height is font points plus leeway, matching the row height used in
             // DrawPageRows.
             RectangleF headerRectangle = new RectangleF(c_LeftMargin, c_TopMargin, m_PageWidthMinusMargins, this.m_priterFont.SizeInPoints + c_VerticalCellLeeway);
-            g.FillRectangle(new SolidBrush(m_DataGridView.ColumnHeadersDefaultCellStyle.BackColor), headerRectangle);
+            using (SolidBrush backBrush = new SolidBrush(m_DataGridView.ColumnHeadersDefaultCellStyle.BackColor))
+                g.FillRectangle(backBrush, headerRectangle);
 
             //reset
-            float printX = headerRectangle.Right - c_LeftMargin - 2 * 6;
+            float printX = headerRectangle.Right;
             int currentWidth = 0;
             StringFormat headerRowFormat = new StringFormat();
             headerRowFormat.Trimming = StringTrimming.EllipsisCharacter;
-            // Columns are laid out right to left: printX starts near the right edge and moves left
-            // by each column width.
+            // Columns are laid out right to left: printX starts at the band's right edge and moves
+            // left by each column width before the column is drawn, so it is the column's right edge.
             headerRowFormat.FormatFlags = StringFormatFlags.DirectionRightToLeft;
 
             // Note: the size of the "stringHeader" is the number of pixels in the page it wants to print in.
@@ -129,11 +130,10 @@ namespace TaskVision
                         currentWidth = currentWidth + m_AdjColumnBy;
                     }
 
-                    RectangleF stringHeader = new RectangleF(printX, c_TopMargin, currentWidth, this.m_priterFont.SizeInPoints + c_VerticalCellLeeway);
-                    g.DrawString(devColumn.HeaderText, this.m_priterFont, new
-                        SolidBrush(m_DataGridView.ColumnHeadersDefaultCellStyle.ForeColor), stringHeader, headerRowFormat);
-                    
                     printX = printX - currentWidth;
+                    RectangleF stringHeader = new RectangleF(printX, c_TopMargin, currentWidth, this.m_priterFont.SizeInPoints + c_VerticalCellLeeway);
+                    using (SolidBrush textBrush = new SolidBrush(m_DataGridView.ColumnHeadersDefaultCellStyle.ForeColor))
+                        g.DrawString(devColumn.HeaderText, this.m_priterFont, textBrush, stringHeader, headerRowFormat);
                 }
             }
         }
@@ -156,7 +156,7 @@ namespace TaskVision
             // read from DefaultView, so the view's sort and filter apply.
             for (int i = RowCount; i < m_DataTable.DefaultView.Count; i++)
             {
-                float printX = m_PageWidthMinusMargins - 2 * 6;
+                float printX = c_LeftMargin + m_PageWidthMinusMargins;
 
                 foreach (DataGridViewColumn devColumn in m_DataGridView.Columns)
                 {
@@ -185,32 +185,31 @@ namespace TaskVision
                             stringRow = Convert.ToString(m_DataTable.DefaultView[i][devColumn.Name]);
                         }
                         
-                        // The rectangle is sized to the text, not the column, so long text is not
-                        // trimmed to the column width and can run into the next column.
+                        // The rectangle is the column's, so long text is trimmed to the column width.
+                        printX = printX - currentWidth;
                         RectangleF stringRect = new RectangleF(printX,
                                                          printY,
-                                                         System.Windows.Forms.TextRenderer.MeasureText
-                                                         (stringRow,
-                                                             this.m_priterFont).Width, 
+                                                         currentWidth, 
                                                              this.m_priterFont.SizeInPoints + c_VerticalCellLeeway);
 
-                        g.DrawString(stringRow,
-                                     this.m_priterFont,
-                                     new SolidBrush(m_DataGridView.ColumnHeadersDefaultCellStyle.ForeColor),
-                                     stringRect,
-                                     rowFormat);
-                        printX = printX - currentWidth;
+                        using (SolidBrush textBrush = new SolidBrush(m_DataGridView.ColumnHeadersDefaultCellStyle.ForeColor))
+                            g.DrawString(stringRow,
+                                         this.m_priterFont,
+                                         textBrush,
+                                         stringRect,
+                                         rowFormat);
                     }
                 }
                 // Counted before the page-end check so the row just drawn is not printed again on
                 // the next page.
                 RowCount++;
 
-                g.DrawLine(new Pen(m_DataGridView.GridColor, 1),
-                           c_LeftMargin,
-                           (printY + m_DataGridView.ColumnHeadersDefaultCellStyle.Font.SizeInPoints + c_VerticalCellLeeway - 2),
-                           (m_PageWidthMinusMargins + c_LeftMargin),
-                           (printY + m_DataGridView.ColumnHeadersDefaultCellStyle.Font.SizeInPoints + c_VerticalCellLeeway) - 1);
+                using (Pen linePen = new Pen(m_DataGridView.GridColor, 1))
+                    g.DrawLine(linePen,
+                               c_LeftMargin,
+                               (printY + m_DataGridView.ColumnHeadersDefaultCellStyle.Font.SizeInPoints + c_VerticalCellLeeway - 2),
+                               (m_PageWidthMinusMargins + c_LeftMargin),
+                               (printY + m_DataGridView.ColumnHeadersDefaultCellStyle.Font.SizeInPoints + c_VerticalCellLeeway) - 1);
 
                 // Row step uses the grid header font, not the printer font, plus leeway and 3
                 // pixels of spacing.
