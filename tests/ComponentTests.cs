@@ -101,6 +101,8 @@ namespace TaskVision.Tests
             Assert.True(ValidateIsraelID.IsCorrectIDnumber("12345674"));
             Assert.False(ValidateIsraelID.IsCorrectIDnumber("626018155"));
             Assert.False(ValidateIsraelID.IsCorrectIDnumber("1234567"));
+            Assert.False(ValidateIsraelID.IsCorrectIDnumber("62601815a"));
+            Assert.False(ValidateIsraelID.IsCorrectIDnumber("-12345674"));
         }
 
         [Fact]
@@ -148,6 +150,13 @@ namespace TaskVision.Tests
             }
             Assert.Equal("NoSuchImage", cell.Value);
             Assert.False(cell.FormattingApplied);
+            // The missing file is told of once, not at every repaint.
+            using (Dialogs dialogs = new Dialogs())
+            {
+                grid.formatImage(cell);
+                Screens.Pump();
+                Assert.Empty(dialogs.Said);
+            }
         }
 
         [Fact]

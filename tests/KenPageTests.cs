@@ -36,6 +36,14 @@ namespace TaskVision.Tests
             return Enumerable.Range(0, view.DataRowCount).First(h => (string)view.GetDataRow(h)["IsraelID"] == id);
         }
 
+        private static void MoveToKen(string id, int kenId)
+        {
+            EvnoFen.DataLayer dataLayer = EvnoFen.DataLayerSingleton.Instance();
+            EvnoFen.DataWS.DSPeople person = (EvnoFen.DataWS.DSPeople)dataLayer.FindPeople(id, "").DataSet;
+            person.People.Rows[0]["KenID"] = kenId;
+            Assert.Equal(EvnoFen.DataLayerResultType.Success, dataLayer.UpdatePeople(person).ResultType);
+        }
+
         private static string[] Said(ManageNode page, params string[] commands)
         {
             using (Dialogs dialogs = new Dialogs())
@@ -85,6 +93,9 @@ namespace TaskVision.Tests
             view.SelectRow(view.GetVisibleRowHandle(0));
             Said(page, "mnuMark");
             Assert.Equal(new[] { Yonatan, Maya, Tamar, Noa }.OrderBy(id => id), Marked(page));
+            // A double click on it opens no member's details.
+            page.ShowSelectedCandidate();
+            Assert.Equal(1, Screens.Tabs((MainForm)page.ParentForm).TabCount);
 
             view.ExpandAllGroups();
             view.ClearSelection();
@@ -206,6 +217,18 @@ namespace TaskVision.Tests
             Assert.Equal("GroupName", view.GetGroupColumn(0).FieldName);
             Assert.Equal(-1, view.Columns["Phone"].VisibleIndex);
             Assert.Equal(new[] { Maya }, view.GetSelectedRows().Select(h => (string)view.GetDataRow(h)["IsraelID"]));
+
+            // A marked member who has left the ken loses the mark.
+            MoveToKen(Noa, 2);
+            try
+            {
+                page.LoadAll();
+                Assert.Empty(Marked(page));
+            }
+            finally
+            {
+                MoveToKen(Noa, 1);
+            }
         }
 
         [Fact]
@@ -227,6 +250,20 @@ namespace TaskVision.Tests
 
             Said(page, "mnuMarkLastSelected");
             Assert.Equal(new[] { Yonatan, Noa }.OrderBy(id => id), Marked(page));
+
+            // Of the last selected, one who has left the ken is passed over.
+            Said(page, "mnuUnMarkAll");
+            MoveToKen(Yonatan, 2);
+            try
+            {
+                page.LoadAll();
+                Said(page, "mnuMarkLastSelected");
+                Assert.Equal(new[] { Noa }, Marked(page));
+            }
+            finally
+            {
+                MoveToKen(Yonatan, 1);
+            }
         }
     }
 }

@@ -263,9 +263,38 @@ namespace TaskVision.Tests
             };
             doubleClick(0);
             Assert.Equal(new[] { 1, 2 }, new[] { Screens.Tabs(main).TabCount, MemberRows(grid).Length });
+            // The grid's own double click on a group row opens no member's details either.
+            page.ExcelReportGrid.ClearSelection();
+            page.ExcelReportGrid.SelectRow(page.ExcelReportGrid.GetVisibleRowHandle(0));
+            page.ShowSelectedCandidate();
+            Assert.Equal(1, Screens.Tabs(main).TabCount);
             string last = (string)page.ExcelReportGrid.GetDataRow((int)grid.Rows[grid.Rows.Count - 1].Tag)["IsraelID"];
             doubleClick(grid.Rows.Count - 1);
             Assert.Equal("C" + last, Screens.Tabs(main).SelectedTab.Name);
+        }
+
+        [Fact]
+        public void EventPageForgetsTheMarksOfARemovedRegistration()
+        {
+            MainForm main = Screens.Start();
+            DataLayer dataLayer = DataLayerSingleton.Instance();
+            DataTable people = new DataTable();
+            people.Columns.Add("תעודת זהות");
+            people.Rows.Add(Daniel);
+            int registration = -1;
+            Assert.Equal(DataLayerResultType.Success, dataLayer.InsertPeopleToEvent(ref registration, people, 2, 400, 2, 1, DateTime.Today, "", false).ResultType);
+            ShowEvent page = OpenEvent(main, "סמינר חורף");
+            DataTable shown = (DataTable)Screens.Field<GridControl>(page, "grdCandidates").DataSource;
+            shown.Rows.Find(Daniel)["SELECTED"] = "כן";
+            page.SaveLastSelected();
+
+            Assert.Equal(DataLayerResultType.Success, dataLayer.DeleteEventRegistration(registration).ResultType);
+            Screens.Field<Event>(page, "m_CurrentEvent").ReloadPeople();
+            page.LoadAll();
+            Screens.Click(page, "mnuMarkLastSelected");
+            shown = (DataTable)Screens.Field<GridControl>(page, "grdCandidates").DataSource;
+            Assert.Null(shown.Rows.Find(Daniel));
+            Assert.Empty(shown.Select("SELECTED = 'כן'"));
         }
 
         [Fact]

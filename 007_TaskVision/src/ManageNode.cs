@@ -451,12 +451,13 @@ namespace TaskVision
         {
             m_Layout.LoadLayout();
             gvCandidates.BeginUpdate();
-            // Every saved ID must still exist in the new table. Rows.Find returns null for a
-            // missing one, and indexing it then throws. The marks are written after LoadLayout and
-            // before LoadSelectedRows.
+            // Rows.Find returns null for a saved ID that is no longer in the new table, and that
+            // mark is dropped. The marks are written after LoadLayout and before LoadSelectedRows.
             foreach (int Id in m_arrSelectedIds)
             {
-                ((DataTable)grdCandidates.DataSource).Rows.Find(Id)["SELECTED"] = "כן";
+                DataRow row = ((DataTable)grdCandidates.DataSource).Rows.Find(Id);
+                if (row != null)
+                    row["SELECTED"] = "כן";
             }
             gvCandidates.EndUpdate();
             m_Layout.OrderColumns();
@@ -853,13 +854,14 @@ namespace TaskVision
 
         public void ShowSelectedCandidate()
         {
-            if (gvCandidates.GetSelectedRows().Length == 1)
+            // A selected group row has no data row, so it opens nothing.
+            if (IsSingle())
             {
                 int israelId = Convert.ToInt32(gvCandidates.GetDataRow(gvCandidates.GetSelectedRows()[0])["IsraelID"]);
                 // Keys in Candidates are nine-character strings. An ID with fewer than nine digits
-                // gets a single "0" in front, so 12345678 is looked up as "012345678".
+                // gets zeros in front, so 12345678 is looked up as "012345678".
                 if (israelId.ToString().Length < 9)
-                    ((MainForm)ParentForm).CreateNewCandidateTab(israelId, m_CurrentKen.Candidates["0" + israelId.ToString()]);
+                    ((MainForm)ParentForm).CreateNewCandidateTab(israelId, m_CurrentKen.Candidates[israelId.ToString().PadLeft(9, '0')]);
                 else
                     ((MainForm)ParentForm).CreateNewCandidateTab(israelId, m_CurrentKen.Candidates[israelId.ToString()]);
                 // Opening one member's details makes that member the only "last selected" one and
@@ -930,11 +932,13 @@ namespace TaskVision
             gvCandidates.BeginUpdate();
             gvCandidates.BeginSelection();
             gvCandidates.BeginSort();
-            // Every remembered ID must still be in the table. Rows.Find returns null for one that
-            // is not, and the indexer then throws, which is not caught here.
+            // Rows.Find returns null for a remembered ID that is no longer in the table, and that
+            // one is skipped.
             foreach (int Id in m_arrLastSelected)
             {
-                ((DataTable)grdCandidates.DataSource).Rows.Find(Id)["SELECTED"] = "כן";
+                DataRow row = ((DataTable)grdCandidates.DataSource).Rows.Find(Id);
+                if (row != null)
+                    row["SELECTED"] = "כן";
             }
             gvCandidates.EndSort();
             gvCandidates.EndSelection();
@@ -1212,15 +1216,17 @@ namespace TaskVision
             {
                 try
                 {
+                    // The updates begin before the text is read, so the finally block's End calls
+                    // always match them.
+                    grdCandidates.BeginUpdate();
+                    gvCandidates.BeginUpdate();
+                    gvCandidates.BeginSelection();
+                    gvCandidates.BeginSort();
                     int num = Convert.ToInt32(((TextBox)sender).Text);
                     ((TextBox)sender).Parent.Visible = false;
                     // The input panel is removed before the rows are marked.
                     this.Controls.Remove(((TextBox)sender).Parent);
                     this.Cursor = Cursors.WaitCursor;
-                    grdCandidates.BeginUpdate();
-                    gvCandidates.BeginUpdate();
-                    gvCandidates.BeginSelection();
-                    gvCandidates.BeginSort();
                     DataView dv = ((DataTable)grdCandidates.DataSource).DefaultView;
                     // N is clamped to the row count. A zero or negative N marks nothing.
                     if (num > dv.Count)
@@ -1251,10 +1257,10 @@ namespace TaskVision
         private void TxtNum_KeyPress(object sender, KeyPressEventArgs e)
         {
             // Non-digit keys are swallowed unless they pass the test on the next line. Backspace
-            // (char 8) always passes.
+            // (char 8) and Delete (char 127) always pass.
             if (e.KeyChar > '9' || e.KeyChar < '0')
             {
-                if (e.KeyChar != 8 && e.KeyChar != Keys.Delete.ToString()[0])
+                if (e.KeyChar != 8 && e.KeyChar != (char)127)
                 {
                     e.Handled = true;
                 }
@@ -1479,7 +1485,7 @@ namespace TaskVision
         {
             if (e.KeyChar > '9' || e.KeyChar < '0')
             {
-                if (e.KeyChar != 8 && e.KeyChar != Keys.Delete.ToString()[0])
+                if (e.KeyChar != 8 && e.KeyChar != (char)127)
                 {
                     e.Handled = true;
                 }

@@ -461,11 +461,13 @@ namespace TaskVision
 			m_Layout.LoadLayout();
 			gvCandidates.BeginUpdate();
 			// Rows.Find looks rows up by the table's primary key, which must be the ID, and
-			// returns null for an ID not in the table. Every remembered ID must still be present
-			// in the reloaded people.
+			// returns null for an ID not in the table; the mark of a person no longer in the
+			// event is dropped.
 			foreach (int CandID in m_arrSelectedIds)
 			{
-				((DataTable)grdCandidates.DataSource).Rows.Find(CandID)["SELECTED"]="כן";
+				DataRow row = ((DataTable)grdCandidates.DataSource).Rows.Find(CandID);
+				if (row != null)
+					row["SELECTED"]="כן";
 			}
 			gvCandidates.EndUpdate();
 			m_Layout.OrderColumns();
@@ -820,7 +822,8 @@ namespace TaskVision
 
 		public void ShowSelectedCandidate()
 		{
-			if(gvCandidates.GetSelectedRows().Length==1)
+			// A selected group row has no data row, so it opens nothing.
+			if(this.IsSingle())
 			{
 				int iIDNum =  Convert.ToInt32(gvCandidates.GetDataRow(gvCandidates.GetSelectedRows()[0])["IsraelID"]);
 				((MainForm)this.ParentForm).CreateNewCandidateTab(iIDNum);
@@ -858,13 +861,13 @@ namespace TaskVision
 				{
 					Point p = new Point(e.X,e.Y);
 					DevExpress.XtraGrid.Views.Grid.ViewInfo.GridHitInfo hitInfo = gvCandidates.CalcHitInfo(p);
+					// Each move over a row selects from the previous row to the current one, and the
+					// current row becomes the new start; a move outside the rows keeps the start.
 					if	(hitInfo.InRow)
 					{
 						gvCandidates.SelectRange(m_StartRowHandle, hitInfo.RowHandle);
+						m_StartRowHandle = hitInfo.RowHandle;
 					}
-					// Each move selects from the previous row to the current one, and the current
-					// row becomes the new start.
-					m_StartRowHandle = hitInfo.RowHandle;
 				}
 			}
 		}
@@ -880,9 +883,12 @@ namespace TaskVision
 			}
 			this.Cursor=Cursors.WaitCursor;
 			
+			// A person no longer in the event is skipped.
 			foreach (int CandID in m_arrLastSelected)
 			{
-				((DataTable)grdCandidates.DataSource).Rows.Find(CandID)["SELECTED"]="כן";
+				DataRow row = ((DataTable)grdCandidates.DataSource).Rows.Find(CandID);
+				if (row != null)
+					row["SELECTED"]="כן";
 			}
 			
 			this.Cursor=Cursors.Default;
@@ -1153,7 +1159,7 @@ namespace TaskVision
 		{
 			if (e.KeyChar<'0' || e.KeyChar>'9')
 			{
-				if (e.KeyChar != (char)Keys.Back && e.KeyChar != Keys.Delete.ToString().ToCharArray()[0])
+				if (e.KeyChar != (char)Keys.Back && e.KeyChar != (char)127)
 					e.Handled=true;
 			}
 		}
@@ -1330,7 +1336,7 @@ namespace TaskVision
 		{
 			if (e.KeyChar<'0' || e.KeyChar>'9')
 			{
-				if (e.KeyChar != (char)Keys.Back && e.KeyChar != Keys.Delete.ToString().ToCharArray()[0])
+				if (e.KeyChar != (char)Keys.Back && e.KeyChar != (char)127)
 					e.Handled=true;
 			}
 		}

@@ -98,7 +98,13 @@ namespace TaskVision
             {
                 return false;
             }
-            string temp = Convert.ToInt32(IsraelID).ToString();
+            // Text that is not a whole number, or a negative one, is no ID.
+            int number;
+            if (!int.TryParse(IsraelID, out number) || number < 0)
+            {
+                return false;
+            }
+            string temp = number.ToString();
             if (CheckLegalID(temp) != -1)
             {
                 return false;

@@ -770,10 +770,10 @@ namespace TaskVision
 				   
 				if(dsEvents != null)	
 				{
-					// With a given event id, the grid is bound to an array of the matching
-					// DataRows, so only that event is listed.
+					// With a given event id, the grid is bound to a view of the events filtered to
+					// that event, so only it is listed, with the table's columns.
 					if(m_EventId != -1)
-						grdEvents.DataSource = ((DataTable)dsEvents.Event).Select("EventId = " + m_EventId);
+						grdEvents.DataSource = new DataView(dsEvents.Event, "EventId = " + m_EventId, "", DataViewRowState.CurrentRows);
 					else
 						grdEvents.DataSource = dsEvents.Event;
 					

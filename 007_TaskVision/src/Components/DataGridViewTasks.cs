@@ -60,17 +60,17 @@ namespace TaskVision.Components
             if(m_HtImages.ContainsKey(getImageValue))
             {
                 thisImage = (Image)m_HtImages[getImageValue];
+                // A missing file is cached as null: it was reported once, and the cell keeps its text.
+                if (thisImage == null)
+                    return;
             }
             else
             {
                 //the images that will be used in the grid
                 try
                 {
-                    // Example: the value "High" loads Images\High.gif, a path relative to the
-                    // current directory.
-                    thisImage = Image.FromFile(c_PriorityImagesPath + getImageValue + ".gif");
-                    // Only successful loads are cached, so a missing file is reported again on
-                    // every formatting request.
+                    // Example: the value "High" loads Images\High.gif under the program's folder.
+                    thisImage = Image.FromFile(Application.StartupPath + @"\" + c_PriorityImagesPath + getImageValue + ".gif");
                     m_HtImages.Add(getImageValue, thisImage);
                 }
                 catch (Exception)
@@ -81,6 +81,7 @@ namespace TaskVision.Components
                     LogError.Write(m_ResourceManager.GetString("The_image_file") + " "
                         + Application.StartupPath + @"\Images\" + getImageValue
                          + m_ResourceManager.GetString("gif_was_not_found"));
+                    m_HtImages.Add(getImageValue, null);
                     // Leaves the cell's value unchanged and FormattingApplied false.
                     return;
                 }
