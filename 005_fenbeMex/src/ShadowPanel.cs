@@ -158,8 +158,20 @@ namespace fenbeMex
                 (e.Control as IPressable).ePressedChanged -= new EventHandler(OnPressedChanged);
             e.Control.SizeChanged -= new EventHandler(OnControlSizeChanged);
             e.Control.VisibleChanged -= new EventHandler(OnVisibleChanged);
+            Bitmap bitmap = (Bitmap)m_controlBitmaps[e.Control];
+            if (bitmap != null)
+                bitmap.Dispose();
             m_controlBitmaps.Remove(e.Control);
             base.OnControlRemoved(e);
+        }
+
+        //DISPOSE THE CACHED SHADOWS; THE NEXT PAINT BUILDS THEM AGAIN
+        private void ClearShadowBitmaps()
+        {
+            foreach (Bitmap bitmap in m_controlBitmaps.Values)
+                bitmap.Dispose();
+            m_controlBitmaps.Clear();
+            Invalidate();
         }
 
         //WHEN A CONTROL CHANGES SIZE THEN EVENT CALLS FOR RECREATE THE BITMAP OF SHADOW
@@ -233,7 +245,7 @@ namespace fenbeMex
         {
             get { return m_color; }
             // The cached bitmaps have the old color, so they are built again on the next paint.
-            set { m_color = value; m_controlBitmaps.Clear(); Invalidate(); }
+            set { m_color = value; ClearShadowBitmaps(); }
         }
 
         [
@@ -252,8 +264,7 @@ namespace fenbeMex
                     if (control is IPressable && (control as IPressable).bPressed)
                         control.Location = new System.Drawing.Point(control.Location.X + value - m_nShadowWidth, control.Location.Y + value - m_nShadowWidth);
                 m_nShadowWidth = value;
-                m_controlBitmaps.Clear();
-                Invalidate();
+                ClearShadowBitmaps();
             }
         }
     }
