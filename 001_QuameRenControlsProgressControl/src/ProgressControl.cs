@@ -85,7 +85,6 @@ namespace QuameRen.Controls.ProgressControl
         }
 
         public ProgressControl()
-            : base()
         {
             // The layout depends on the size, so any resize forces a full repaint.
             Resize +=
@@ -95,8 +94,8 @@ namespace QuameRen.Controls.ProgressControl
                 new PaintEventHandler(ProgressControl_Paint);
 
             m_ShowPercent = true;
-            m_ProgressBackColor = System.Drawing.Color.Khaki;
-            m_ProgressBarColor = System.Drawing.Color.SteelBlue;
+            m_ProgressBackColor = Color.Khaki;
+            m_ProgressBarColor = Color.SteelBlue;
 
             m_DataView = null;
             m_DataMember = string.Empty;
@@ -114,7 +113,7 @@ namespace QuameRen.Controls.ProgressControl
         {
             if (disposing)
             {
-                if (!(components == null))
+                if (components != null)
                     components.Dispose();
                 if (m_DataView != null)
                     m_DataView.ListChanged -= new ListChangedEventHandler(OnDataChanged);
@@ -143,7 +142,7 @@ namespace QuameRen.Controls.ProgressControl
         private void DrawProgress(Graphics g)
         {
             // Without this guard the inner width or height would be zero or negative.
-            if (Width <= BorderSize * 2 | Height <= BorderSize * 2)
+            if (Width <= BorderSize * 2 || Height <= BorderSize * 2)
             {
                 g.Clear(BackColor);
                 return;
@@ -179,15 +178,15 @@ namespace QuameRen.Controls.ProgressControl
                 // The fill height is a share of the inner rectangle. With a height of 92 and a
                 // value of 50, it gives 46 pixels, drawn upward from the bottom; a small value on a
                 // short bar still gets one pixel, since the gradient needs a height.
-                int val = Math.Max(1, Convert.ToInt32(Math.Round(rect.Height * m_Value / 100d)));
+                int fillHeight = Math.Max(1, Convert.ToInt32(Math.Round(rect.Height * m_Value / 100d)));
 
                 DrawBar
                 (
                     g,
                     rect.Left,
-                    (rect.Bottom - val),
+                    (rect.Bottom - fillHeight),
                     rect.Width,
-                    val,
+                    fillHeight,
                     m_ProgressBarColor
                 );
 
@@ -196,31 +195,31 @@ namespace QuameRen.Controls.ProgressControl
                     (
                         g,
                         rect.Left,
-                        (rect.Bottom - val),
+                        (rect.Bottom - fillHeight),
                         rect.Width,
-                        val
+                        fillHeight
                     );
             }
         }
 
         private void DrawBar(Graphics g, int x, int y, int width, int height, Color color)
         {
-            HatchBrush sblock = new HatchBrush(HatchStyle.Percent50, color);
+            HatchBrush hatchBrush = new HatchBrush(HatchStyle.Percent50, color);
 
             // Hatched copies are drawn from offset 3 down to 0, and the gradient then covers the
             // offset-0 copy. This leaves a 3-pixel shaded edge on the right and bottom.
             for (int i = ShadowSize; i >= 0; i--)
-                g.FillRectangle(sblock, (x + i), (y + i), width, height);
+                g.FillRectangle(hatchBrush, (x + i), (y + i), width, height);
 
             Rectangle rect = new Rectangle(x, y, width, height);
 
-            LinearGradientBrush lgb =
+            LinearGradientBrush gradientBrush =
                 new LinearGradientBrush(
                     rect, color, GetHighlightColor(color), LinearGradientMode.Horizontal);
 
-            g.FillRectangle(lgb, x, y, width, height);
-            lgb.Dispose();
-            sblock.Dispose();
+            g.FillRectangle(gradientBrush, x, y, width, height);
+            gradientBrush.Dispose();
+            hatchBrush.Dispose();
         }
 
         private void DrawPercent(Graphics g, int x, int y, int width, int height)
@@ -248,9 +247,9 @@ namespace QuameRen.Controls.ProgressControl
             return Color.FromArgb
                 (
                     255,
-                    Math.Min(255, (int)Math.Round((double)(color.R * 1.5f))),
-                    Math.Min(255, (int)Math.Round((double)(color.G * 1.5f))),
-                    Math.Min(255, (int)Math.Round((double)(color.B * 1.5f)))
+                    Math.Min(255, (int)Math.Round(color.R * 1.5f)),
+                    Math.Min(255, (int)Math.Round(color.G * 1.5f)),
+                    Math.Min(255, (int)Math.Round(color.B * 1.5f))
                 );
         }
 
@@ -263,7 +262,7 @@ namespace QuameRen.Controls.ProgressControl
         {
             // Both the view and the member must be set, so binding runs only once the second
             // setter supplies what is missing.
-            if (m_DataView == null | m_DataMember.Length == 0)
+            if (m_DataView == null || m_DataMember.Length == 0)
                 return;
 
             // Reset first so that any failure below leaves 0 rather than the old average. Causes
@@ -272,14 +271,14 @@ namespace QuameRen.Controls.ProgressControl
 
             try
             {
-                int temp = 0;
+                int sum = 0;
 
                 foreach (DataRowView view in m_DataView)
-                    temp = checked(temp + Convert.ToInt32(view[m_DataMember]));
+                    sum = checked(sum + Convert.ToInt32(view[m_DataMember]));
 
                 // An empty view gives 0/0 = NaN, and the checked cast then throws, so the value
                 // stays 0. Rounding is to even, so 40 and 61 average 50.5 and give 50.
-                m_Value = checked((int)Math.Round((double)temp / m_DataView.Count));
+                m_Value = checked((int)Math.Round((double)sum / m_DataView.Count));
             }
             catch (Exception)
             {
