@@ -16,7 +16,7 @@ namespace QuameRen.Controls.ChartControl
 
 		public override void LayoutItems(Rectangle rc)
 		{
-			if ( rc.Width <= 1 | rc.Height <= 1 )
+			if ( rc.Width <= 1 || rc.Height <= 1 )
 				return;
 			float pos = 0;
 			foreach (ChartItem item in m_Parent.List)
@@ -34,7 +34,7 @@ namespace QuameRen.Controls.ChartControl
 
 		public override void DrawShape(Graphics g, Brush br, Rectangle rc, ChartItem item)
 		{
-			if ( rc.Width <= 1 | rc.Height <= 1 )
+			if ( rc.Width <= 1 || rc.Height <= 1 )
 				return;
 			// Bands stack upward from the bottom edge.
 			g.FillRectangle(br, rc.Left, rc.Bottom - Convert.ToInt32(Math.Round(item.StartPos)) - Convert.ToInt32(Math.Round(item.SweepSize)), rc.Width, Convert.ToInt32(Math.Round(item.SweepSize)));
@@ -42,7 +42,7 @@ namespace QuameRen.Controls.ChartControl
 
 		public override void DrawEmptyChart(Graphics g, Rectangle rc)
 		{
-			if ( rc.Width <= 1 | rc.Height <= 1 )
+			if ( rc.Width <= 1 || rc.Height <= 1 )
 				return;
 			using (Pen pen = new Pen(Color.DarkGray))
 				g.DrawRectangle(pen, rc);

@@ -4,22 +4,18 @@ namespace QuameRen.Controls.ChartControl
     using System.Drawing;
 
     /// <summary>
-    /// One pie slice: its data, its colours and the geometry used to draw it.
+    /// One item of the chart: its data, its colours and the geometry used to draw it.
     /// </summary>
     public class ChartItem
     {
-        // Methods
-        public ChartItem(string Label, int Value, Color Color)
+        public ChartItem(string label, int value, Color color)
         {
-            this.m_Over = false;
-            this.m_Expand = false;
-            this.Label = Label;
-            this.Value = Value;
+            this.Label = label;
+            this.Value = value;
             // Assigning through the Color property also derives HighlightColor.
-            this.Color = Color;
+            this.Color = color;
         }
 
-        // Properties
         public Color Color
         {
             get
@@ -30,10 +26,10 @@ namespace QuameRen.Controls.ChartControl
             {
                 this.m_Color = value;
                 // Each RGB channel is scaled by 1.5, rounded and capped at 255, and alpha is
-                // forced to 255, so any transparency in the slice colour is dropped. R=100 gives
+                // forced to 255, so any transparency in the item's colour is dropped. R=100 gives
                 // 150; R=200 gives 300, which is capped to 255. Black stays black, and Math.Round
                 // rounds halves to even, so 3 gives 4.
-                this.HighlightColor = Color.FromArgb(0xff, Math.Min(0xff, ((int) Math.Round((double) (((float) value.R) * 1.5f)))), Math.Min(0xff, ((int) Math.Round((double) (((float) value.G) * 1.5f)))), Math.Min(0xff, ((int) Math.Round((double) (((float) value.B) * 1.5f)))));
+                this.HighlightColor = Color.FromArgb(0xff, Math.Min(0xff, (int) Math.Round(value.R * 1.5f)), Math.Min(0xff, (int) Math.Round(value.G * 1.5f)), Math.Min(0xff, (int) Math.Round(value.B * 1.5f)));
             }
         }
 
@@ -149,7 +145,6 @@ namespace QuameRen.Controls.ChartControl
             }
         }
 
-        // Fields
         private Color m_Color;
         private Point m_CenterPoint;
         private bool m_Expand;

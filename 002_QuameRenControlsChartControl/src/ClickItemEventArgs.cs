@@ -8,9 +8,9 @@ namespace QuameRen.Controls.ChartControl
 	/// <summary>
 	/// Carries the index of the clicked item to ClickItemEventHandler listeners.
 	/// </summary>
-	public class ClickItemEventArgs : System.EventArgs
+	public class ClickItemEventArgs : EventArgs
 	{
-		private int m_SelItem; 
+		private int m_SelectedItem;
 
         public ClickItemEventArgs(int item) => this.SelectedItem = item;
 
@@ -18,11 +18,11 @@ namespace QuameRen.Controls.ChartControl
         {
             get
             {
-                return m_SelItem;
+                return m_SelectedItem;
             }
             set
             {
-                m_SelItem = value;
+                m_SelectedItem = value;
             }
         }
 	}
