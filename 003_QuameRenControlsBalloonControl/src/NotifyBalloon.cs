@@ -59,7 +59,7 @@ namespace QuameRen.Controls.BalloonControl
         /// </summary>
         /// <param name="Title">A message title</param>
         /// <param name="Message">A message to be displayed</param>
-        /// <param name="Timeout">A timeout in ms (not gaurunteed display time)</param>
+        /// <param name="Timeout">A timeout in ms (not guaranteed display time)</param>
         /// <param name="Style">A style for the balloon tooltip</param>
         /// <param name="trayIcon">The NotifyIcon instance in which to display</param>
         public void ShowBalloon(NotifyIcon trayIcon,string Title, string Message, int Timeout, NotifyStyle Style)
@@ -74,8 +74,7 @@ namespace QuameRen.Controls.BalloonControl
             NotifyIconData data = new NotifyIconData();
             // cbSize lets the shell tell which structure layout it was given, so it must be the
             // marshaled size of this struct.
-            int size = System.Runtime.InteropServices.Marshal.SizeOf(typeof(NotifyIconData));
-            data.cbSize             = size;
+            data.cbSize             = Marshal.SizeOf(typeof(NotifyIconData));
             data.hwnd               = icoWindow.Handle;
             data.uID                = icoId;
             // Only the Info flag is set, so the tip, icon and callback fields are ignored and the
