@@ -166,8 +166,7 @@ namespace EvnoFen
         {
             // Every column of MainTable must exist in the current row, or the indexer throws;
             // columns only the current row has are dropped.
-            DataRow newRow;
-            newRow = MainTable.NewRow();
+            DataRow newRow = MainTable.NewRow();
             foreach (DataColumn col in MainTable.Columns)
             {
                 newRow[col.ColumnName] = m_drRawData[col.ColumnName];

@@ -5,8 +5,6 @@ namespace EvnoFen
 		Success,
 		AuthenticationFailure,
 		ServiceFailure,
-		UnknownFailure,
-		// The name frmEventStatus reads for the value DataLayer writes as Success.
-		OK = Success
+		UnknownFailure
 	}
 }

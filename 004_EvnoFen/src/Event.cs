@@ -96,7 +96,7 @@ namespace EvnoFen
 		{
 		}
 
-		#endregion // Emd of methods
+		#endregion // End of methods
 
 		#region Properties
 		/// <summary>

@@ -64,7 +64,7 @@ namespace EvnoFen
 					DSPeople candidateds = (DSPeople) DataLayerSingleton.Instance().GetPeople(KenId).DataSet;
 					foreach (DataRow candidate in candidateds.People.Rows)
 					{
-						people.Add(candidate["IsraelID"],(DataRow) candidate);
+						people.Add(candidate["IsraelID"],candidate);
 					}
 					m_arrColumns = candidateds.People.Columns;
 					m_arrPeople = people;
@@ -120,7 +120,7 @@ namespace EvnoFen
 		/// Keeps only the columns named in Columns. CANDIDATE_ID and SELECTED are kept even when
 		/// not requested.
 		/// </summary>
-		private void SubstructColumns(Hashtable Columns, ref DataTable Candidates)
+		private void SubtractColumns(Hashtable Columns, ref DataTable Candidates)
 		{
 			foreach (DataColumn column in new ArrayList(Candidates.Columns))
 			{
@@ -188,7 +188,7 @@ namespace EvnoFen
 		}
 		
 		/// <summary>
-		/// Returns the candidates in this kin in a DataTable.
+		/// Returns the candidates in this ken in a DataTable.
 		/// </summary>
 		/// <returns></returns>
 		public DataTable GetCandidates()

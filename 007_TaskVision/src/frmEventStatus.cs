@@ -764,7 +764,7 @@ namespace TaskVision
 			this.Cursor = Cursors.WaitCursor;
 			DataLayerResult dlrEvents =  DataLayerSingleton.Instance().GetEvents(this.cbIncludeEndedEvents.Checked);
 
-			if(dlrEvents.ResultType == DataLayerResultType.OK)
+			if(dlrEvents.ResultType == DataLayerResultType.Success)
 			{
 				EvnoFen.DataWS.DSEvents dsEvents = (EvnoFen.DataWS.DSEvents)dlrEvents.DataSet;
 				   
@@ -1112,7 +1112,7 @@ namespace TaskVision
 																		this.dtUpdate.Value, sb.ToString(), cbIsProblem.Checked);
 				
 
-				if(dlr.ResultType == DataLayerResultType.OK)
+				if(dlr.ResultType == DataLayerResultType.Success)
 				{                    
 					this.Cursor						= Cursors.Default;
 					HebMessageBox.Show(dt.Rows.Count.ToString() + " חניכים עודכנו באירוע.", MessageBoxIcon.Asterisk);
