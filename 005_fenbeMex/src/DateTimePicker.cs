@@ -60,7 +60,7 @@ namespace fenbeMex
                     CreateParams cp = base.CreateParams;
                     // Adds the right-to-left layout bit while keeping every extended style the
                     // base class asked for.
-                    cp.ExStyle = cp.ExStyle | WS_EX_LAYOUTRTL;
+                    cp.ExStyle |= WS_EX_LAYOUTRTL;
                     return cp;
                 }
                 return base.CreateParams;

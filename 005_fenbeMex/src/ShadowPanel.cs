@@ -38,7 +38,7 @@ namespace fenbeMex
 
             this.m_color = Color.DimGray;
 
-            this.Font = new Font("Arial", (float)10, FontStyle.Regular);
+            this.Font = new Font("Arial", 10f, FontStyle.Regular);
         }
 
         //BIND BITMAP FROM THE CONTROL, WE SAVE BITMAPS TO HUGE AN INCREASE PERFORMANCES
@@ -79,7 +79,7 @@ namespace fenbeMex
                 {
                     // The alpha climbs step by step, so ring i ends up at (i + 1) times the
                     // difference and never goes over 255.
-                    beginColor = Color.FromArgb((short)((short)beginColor.A + m_nAlphaDifference), beginColor);
+                    beginColor = Color.FromArgb(beginColor.A + m_nAlphaDifference, beginColor);
 
                     //TRANSPARENT PIXEL
                     pen.Color = beginColor;
@@ -107,7 +107,7 @@ namespace fenbeMex
                 for (int i = 0; i <= m_nShadowWidth - 1; i++)
                 {
                     // Keeps the RGB of the shadow color and changes only the alpha.
-                    beginColor = Color.FromArgb((short)((short)beginColor.A + m_nAlphaDifference), m_color);
+                    beginColor = Color.FromArgb(beginColor.A + m_nAlphaDifference, m_color);
                     brush.Color = beginColor;
 
                     //MOVE REGION BACK BY ONE PIXEL
@@ -131,9 +131,9 @@ namespace fenbeMex
             // shadow, so they look pushed into it. Moving them back relies on the width being the
             // same as when they were pressed.
             if (((IPressable)control).bPressed) 
-                control.Location = new System.Drawing.Point(control.Location.X + m_nShadowWidth, control.Location.Y + m_nShadowWidth);
+                control.Location = new Point(control.Location.X + m_nShadowWidth, control.Location.Y + m_nShadowWidth);
             else 
-                control.Location = new System.Drawing.Point(control.Location.X - m_nShadowWidth, control.Location.Y - m_nShadowWidth);
+                control.Location = new Point(control.Location.X - m_nShadowWidth, control.Location.Y - m_nShadowWidth);
         }
 
         //CONTROL ADDED
@@ -224,7 +224,7 @@ namespace fenbeMex
                 if (control.Visible)
                 {
                     // A pressed pressable control is drawn without a shadow.
-                    if (!(control is IPressable) || ((control is IPressable) && !(control as IPressable).bPressed))
+                    if (!(control is IPressable) || !(control as IPressable).bPressed)
                     {
                         // Drawn at the control's own top-left, so the ShadowWidth offset built
                         // into the bitmap puts the shadow down-right of it.
@@ -262,7 +262,7 @@ namespace fenbeMex
             {
                 foreach (Control control in Controls)
                     if (control is IPressable && (control as IPressable).bPressed)
-                        control.Location = new System.Drawing.Point(control.Location.X + value - m_nShadowWidth, control.Location.Y + value - m_nShadowWidth);
+                        control.Location = new Point(control.Location.X + value - m_nShadowWidth, control.Location.Y + value - m_nShadowWidth);
                 m_nShadowWidth = value;
                 ClearShadowBitmaps();
             }
