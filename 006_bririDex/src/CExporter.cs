@@ -43,7 +43,7 @@ namespace bririDex
             // Sets the culture of the calling thread, not just this object, and the setting
             // outlives the exporter. All later ToString and other culture-dependent formatting on
             // this thread uses Hebrew (Israel) rules.
-            System.Threading.Thread.CurrentThread.CurrentCulture = CultureInfo.CreateSpecificCulture("he-IL");
+            Thread.CurrentThread.CurrentCulture = CultureInfo.CreateSpecificCulture("he-IL");
             // Starts an Excel process when the exporter is constructed; it lives until
             // DestroyExcel. Creation fails if Excel is not registered on the machine.
             objExcel = new Excel.ApplicationClass();
@@ -99,7 +99,6 @@ namespace bririDex
             // Removes characters Excel does not accept in sheet names, plus '.', and cuts names to
             // 31 characters, Excel's limit. The list is changed in place, so the caller sees the
             // cleaned names.
-            bool b = false;
             for (int i=0; i<arrNames.Count; i++)
             {
                 arrNames[i] = arrNames[i].ToString().Replace("/", "");
@@ -161,7 +160,7 @@ namespace bririDex
         /// <param name="landscape">bool to export in landscape or portrait layout.</param>
         /// <param name="reportname">string of the report's name</param>
         /// <param name="systemname">string of the system's name</param>
-        /// <param name="sTemplatePath">string of the template file's loaction</param>
+        /// <param name="sTemplatePath">string of the template file's location</param>
         /// <returns>bool - true for success, false for failure.</returns>
         public bool PromptAndReport(GridView gridView, bool landscape, string reportname, string systemname, string sTemplatePath)
         {
@@ -222,7 +221,7 @@ namespace bririDex
                     PSI.UseShellExecute = true;
                     // Excel is started as its own process, separate from the instance this class
                     // drives, and is not waited for.
-                    Process PrintProcess = Process.Start(PSI);
+                    Process.Start(PSI);
                 }
             }
             return b;
@@ -235,7 +234,7 @@ namespace bririDex
         /// <param name="landscape">bool to export in landscape or portrait layout.</param>
         /// <param name="reportname">string of the report's name</param>
         /// <param name="systemname">string of the system's name</param>
-        /// <param name="sTemplatePath">string of the template file's loaction</param>
+        /// <param name="sTemplatePath">string of the template file's location</param>
         /// <returns>bool - true for success, false for failure.</returns>
         public bool PromptAndReport(ArrayList gridView, bool landscape, ArrayList sname, string reportname, string systemname, string sTemplatePath)
         {
@@ -310,8 +309,8 @@ namespace bririDex
         /// <param name="landscape">bool to export in landscape or portrait layout.</param>
         /// <param name="reportname">string of the report's name</param>
         /// <param name="systemname">string of the system's name</param>
-        /// <param name="filename">string of the file's loaction</param>
-        /// <param name="sTemplatePath">string of the template file's loaction</param>
+        /// <param name="filename">string of the file's location</param>
+        /// <param name="sTemplatePath">string of the template file's location</param>
         /// <returns>bool - true for success, false for failure.</returns>
         public bool CreateGridReport(GridView gridView1, bool landscape, string reportname, string systemname, string filename, string templatepath)
         {
@@ -322,7 +321,7 @@ namespace bririDex
             Excel.Range thisRange = null;
             bool bSuccess = false;
             
-            #region "variable declartion"
+            #region "variable declaration"
             string grpfrmt = "";
             
             objBooks = objExcel.Workbooks;
@@ -341,9 +340,7 @@ namespace bririDex
             theSheet = (Excel.Worksheet)objSheets.get_Item(1);
             object val;
 
-            bool bo = (gridView1.GridControl.RightToLeft == System.Windows.Forms.RightToLeft.Yes);
-
-            theSheet.DisplayRightToLeft = bo;
+            theSheet.DisplayRightToLeft = gridView1.GridControl.RightToLeft == RightToLeft.Yes;
             try
             {
                 theSheet.PageSetup.Orientation = landscape ? Excel.XlPageOrientation.xlLandscape : Excel.XlPageOrientation.xlPortrait;
@@ -371,9 +368,9 @@ namespace bririDex
             #region "create view"
             for (rowindex = 0; rowindex < gridView1.RowCount + gridView1.FooterRowCount; rowindex++)
             {
-                // A handle of -999999 is skipped, and its array row stays empty.
+                // An invalid handle is skipped, and its array row stays empty.
                 tempindex = gridView1.GetVisibleRowHandle(rowindex);
-                if (tempindex != -999999)
+                if (tempindex != GridControl.InvalidRowHandle)
                     if (gridView1.IsGroupRow(tempindex))
                     {
                         val = gridView1.GetRowGroupDisplayText(tempindex);
@@ -395,8 +392,8 @@ namespace bririDex
                             IDictionaryEnumerator en = sumries.GetEnumerator();
                             while (en.MoveNext())
                             {
-                                System.Collections.DictionaryEntry p =
-                                    (System.Collections.DictionaryEntry)en.Current;
+                                DictionaryEntry p =
+                                    (DictionaryEntry)en.Current;
                                 GridSummaryItem s = (GridSummaryItem)p.Key;
                                 // Only summaries with manual show style are written; the others
                                 // are read but ignored.
@@ -528,8 +525,8 @@ namespace bririDex
         /// <param name="names">list of strings of the sheets' names</param>
         /// <param name="reportname">string of the report's name</param>
         /// <param name="systemname">string of the system's name</param>
-        /// <param name="filename">string of the file's loaction</param>
-        /// <param name="templatepath">string of the template file's loaction</param>
+        /// <param name="filename">string of the file's location</param>
+        /// <param name="templatepath">string of the template file's location</param>
         /// <returns>bool - true for success, false for failure.</returns>
         public bool CreateMultiReport(ArrayList dataSheetList,
             ArrayList names,
@@ -598,12 +595,12 @@ namespace bririDex
         /// please note: you can insert datatables and strings
         /// </summary>
         /// <param name="inputTables">arraylist of main body table of the report - this will be written to the first sheet.</param>
-        /// <param name="theSheet">refrence to the current sheet</param>
+        /// <param name="theSheet">reference to the current sheet</param>
         /// <param name="landscape">bool to export in landscape or portrait layout.</param>
         /// <param name="reportname">the report name.</param>
         /// <param name="systemname">the system name.</param>
         /// <param name="filename">the file name.</param>
-        /// <param name="templatepath">string of the template file's loaction</param>
+        /// <param name="templatepath">string of the template file's location</param>
         /// <returns>bool - true for success, false for failure.</returns>
         private bool
             SheetReport(ArrayList inputTables,
@@ -734,8 +731,8 @@ namespace bririDex
         /// <param name="names">arraylist of string to be used as the Excel sheets' names</param>
         /// <param name="reportname">string of the report's name</param>
         /// <param name="systemname">string of the system's name</param>
-        /// <param name="filename">string of the file's loaction</param>
-        /// <param name="templatepath">string of the template file's loaction</param>
+        /// <param name="filename">string of the file's location</param>
+        /// <param name="templatepath">string of the template file's location</param>
         /// <returns>bool - true for success, false for failure.</returns>
         public bool CreateMultiGridReport(ArrayList dataSheetList,
             ArrayList names,
@@ -801,8 +798,8 @@ namespace bririDex
         /// <param name="landscape">bool to export in landscape or portrait layout.</param>
         /// <param name="reportname">string of the report's name</param>
         /// <param name="systemname">string of the system's name</param>
-        /// <param name="filename">string of the file's loaction</param>
-        /// <param name="templatepath">string of the template file's loaction</param>
+        /// <param name="filename">string of the file's location</param>
+        /// <param name="templatepath">string of the template file's location</param>
         /// <returns>bool - true for success, false for failure.</returns>
         private bool
             CreateMultiGridReportSheet(ArrayList inputGrids,
@@ -837,7 +834,7 @@ namespace bririDex
                         int colcounter = 0;
                         int totalcols = gridView1.GroupedColumnCount + gridView1.VisibleColumnCount;
 
-                        #region "variable declartion"
+                        #region "variable declaration"
                         string grpfrmt = "";
 
                         // Groups are expanded for the export and left expanded, unlike in
@@ -851,8 +848,7 @@ namespace bririDex
                         // Orientation, header and right-to-left are set on the sheet being built.
                         // objSheets is also fetched again here.
                         objSheets = objBook.Worksheets;
-                        bool bo = (gridView1.GridControl.RightToLeft == System.Windows.Forms.RightToLeft.Yes);
-                        theSheet.DisplayRightToLeft = bo;
+                        theSheet.DisplayRightToLeft = gridView1.GridControl.RightToLeft == RightToLeft.Yes;
                         try
                         {
                             theSheet.PageSetup.Orientation = landscape ? Excel.XlPageOrientation.xlLandscape : Excel.XlPageOrientation.xlPortrait;
@@ -869,7 +865,7 @@ namespace bririDex
                         for (rowindex = 0; rowindex < gridView1.RowCount + gridView1.FooterRowCount; rowindex++)
                         {
                             tempindex = gridView1.GetVisibleRowHandle(rowindex);
-                            if (tempindex != -999999)
+                            if (tempindex != GridControl.InvalidRowHandle)
                                 if (gridView1.IsGroupRow(tempindex))
                                 {
                                     val = gridView1.GetRowGroupDisplayText(tempindex);
@@ -888,8 +884,8 @@ namespace bririDex
                                         IDictionaryEnumerator en = sumries.GetEnumerator();
                                         while (en.MoveNext())
                                         {
-                                            System.Collections.DictionaryEntry p =
-                                                (System.Collections.DictionaryEntry)en.Current;
+                                            DictionaryEntry p =
+                                                (DictionaryEntry)en.Current;
                                             GridSummaryItem s = (GridSummaryItem)p.Key;
                                             if (s.ShowStyle == SummaryItemShowStyle.Manual)
                                             {
