@@ -39,7 +39,7 @@ namespace TaskVision
 		internal System.Windows.Forms.Label lblHistoryDescription;
 		internal System.Windows.Forms.Label lblHistorySummary;
 		private System.Windows.Forms.CheckBox cbIsProblem;
-		private TaskVision.Components.GradiantPanel gradiantPanel1;
+		private TaskVision.Components.GradientPanel gradientPanel1;
 		private System.Windows.Forms.GroupBox groupBox2;
 		private System.Windows.Forms.Panel panel1;
 		internal System.Windows.Forms.Label label2;
@@ -104,7 +104,7 @@ namespace TaskVision
             this.repositoryItemTextEdit1 = new DevExpress.XtraEditors.Repository.RepositoryItemTextEdit();
             this.imageList1 = new System.Windows.Forms.ImageList(this.components);
             this.btnCancel = new System.Windows.Forms.Button();
-            this.gradiantPanel1 = new TaskVision.Components.GradiantPanel();
+            this.gradientPanel1 = new TaskVision.Components.GradientPanel();
             this.panel1 = new System.Windows.Forms.Panel();
             this.btnOK = new System.Windows.Forms.Button();
             this.groupBox2 = new System.Windows.Forms.GroupBox();
@@ -136,7 +136,7 @@ namespace TaskVision
             this.label1 = new System.Windows.Forms.Label();
             this.singleID = new System.Windows.Forms.TextBox();
             ((System.ComponentModel.ISupportInitialize)(this.repositoryItemTextEdit1)).BeginInit();
-            this.gradiantPanel1.SuspendLayout();
+            this.gradientPanel1.SuspendLayout();
             this.panel1.SuspendLayout();
             this.groupBox2.SuspendLayout();
             ((System.ComponentModel.ISupportInitialize)(this.grdEvents)).BeginInit();
@@ -181,20 +181,20 @@ namespace TaskVision
             this.btnCancel.UseVisualStyleBackColor = false;
             this.btnCancel.Click += new System.EventHandler(this.CancelButton_Click);
             // 
-            // gradiantPanel1
+            // gradientPanel1
             // 
-            this.gradiantPanel1.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(214)))), ((int)(((byte)(223)))), ((int)(((byte)(247)))));
-            this.gradiantPanel1.Controls.Add(this.panel1);
-            this.gradiantPanel1.Controls.Add(this.groupBox2);
-            this.gradiantPanel1.Controls.Add(this.groupBox1);
-            this.gradiantPanel1.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.gradiantPanel1.FirstColor = System.Drawing.Color.FromArgb(((int)(((byte)(198)))), ((int)(((byte)(210)))), ((int)(((byte)(248)))));
-            this.gradiantPanel1.GradientMode = System.Drawing.Drawing2D.LinearGradientMode.Vertical;
-            this.gradiantPanel1.Location = new System.Drawing.Point(0, 0);
-            this.gradiantPanel1.Name = "gradiantPanel1";
-            this.gradiantPanel1.SecendColor = System.Drawing.Color.White;
-            this.gradiantPanel1.Size = new System.Drawing.Size(752, 482);
-            this.gradiantPanel1.TabIndex = 33;
+            this.gradientPanel1.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(214)))), ((int)(((byte)(223)))), ((int)(((byte)(247)))));
+            this.gradientPanel1.Controls.Add(this.panel1);
+            this.gradientPanel1.Controls.Add(this.groupBox2);
+            this.gradientPanel1.Controls.Add(this.groupBox1);
+            this.gradientPanel1.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.gradientPanel1.FirstColor = System.Drawing.Color.FromArgb(((int)(((byte)(198)))), ((int)(((byte)(210)))), ((int)(((byte)(248)))));
+            this.gradientPanel1.GradientMode = System.Drawing.Drawing2D.LinearGradientMode.Vertical;
+            this.gradientPanel1.Location = new System.Drawing.Point(0, 0);
+            this.gradientPanel1.Name = "gradientPanel1";
+            this.gradientPanel1.SecondColor = System.Drawing.Color.White;
+            this.gradientPanel1.Size = new System.Drawing.Size(752, 482);
+            this.gradientPanel1.TabIndex = 33;
             // 
             // panel1
             // 
@@ -616,7 +616,7 @@ namespace TaskVision
             this.AutoScaleBaseSize = new System.Drawing.Size(6, 15);
             this.CancelButton = this.btnCancel;
             this.ClientSize = new System.Drawing.Size(752, 482);
-            this.Controls.Add(this.gradiantPanel1);
+            this.Controls.Add(this.gradientPanel1);
             this.Font = new System.Drawing.Font("Arial", 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((System.Byte)(177)));
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
             this.MaximizeBox = false;
@@ -628,7 +628,7 @@ namespace TaskVision
             this.Text = "שינוי סטטוס חניכים באירוע";
             this.Load += new System.EventHandler(this.frmEventStatus_Load);
             ((System.ComponentModel.ISupportInitialize)(this.repositoryItemTextEdit1)).EndInit();
-            this.gradiantPanel1.ResumeLayout(false);
+            this.gradientPanel1.ResumeLayout(false);
             this.panel1.ResumeLayout(false);
             this.groupBox2.ResumeLayout(false);
             this.groupBox2.PerformLayout();

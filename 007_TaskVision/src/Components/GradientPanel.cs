@@ -5,15 +5,15 @@ using System.Windows.Forms;
 namespace TaskVision.Components
 {
     /// <summary>
-    /// A panel painted with a linear gradient from FirstColor to SecendColor.
+    /// A panel painted with a linear gradient from FirstColor to SecondColor.
     /// </summary>
-    public class GradiantPanel : Panel
+    public class GradientPanel : Panel
     {
         private Color m_FirstColor = Color.White;
-        private Color m_SecendColor = Color.White;
+        private Color m_SecondColor = Color.White;
         private LinearGradientMode m_GradientMode = LinearGradientMode.Vertical;
 
-        public GradiantPanel()
+        public GradientPanel()
         {
             SetStyle(ControlStyles.ResizeRedraw | ControlStyles.OptimizedDoubleBuffer, true);
         }
@@ -24,10 +24,10 @@ namespace TaskVision.Components
             set { m_FirstColor = value; Invalidate(); }
         }
 
-        public Color SecendColor
+        public Color SecondColor
         {
-            get { return m_SecendColor; }
-            set { m_SecendColor = value; Invalidate(); }
+            get { return m_SecondColor; }
+            set { m_SecondColor = value; Invalidate(); }
         }
 
         public LinearGradientMode GradientMode
@@ -40,7 +40,7 @@ namespace TaskVision.Components
         {
             if (ClientRectangle.Width <= 0 || ClientRectangle.Height <= 0)
                 return;
-            using (LinearGradientBrush brush = new LinearGradientBrush(ClientRectangle, m_FirstColor, m_SecendColor, m_GradientMode))
+            using (LinearGradientBrush brush = new LinearGradientBrush(ClientRectangle, m_FirstColor, m_SecondColor, m_GradientMode))
                 e.Graphics.FillRectangle(brush, ClientRectangle);
         }
     }
