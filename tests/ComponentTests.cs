@@ -76,7 +76,7 @@ namespace TaskVision.Tests
             DateTime before = DateTime.Now.AddSeconds(-1);
             using (Dialogs dialogs = new Dialogs())
             {
-                new ExcelImport().MakeExcelTamplet();
+                new ExcelImport().MakeExcelTemplate();
                 Assert.Equal(new[] { "!על מנת שהוספת החניכים למערכת הרישום תתבצע אין לבצע שינויים בקובץ זה מלבד הדבקת נתונים בעמודות" }, dialogs.Said);
             }
             // Showing Excel saves the open book for the stand-in Excel program.

@@ -22,7 +22,7 @@ namespace TaskVision
                 // process.
                 dbConnect = new OleDbConnection(@"provider=Microsoft.Jet.OLEDB.4.0;" + "data source='" + FileName + " ';Extended Properties=Excel 8.0;");
 
-                // The sheet name must match the one MakeExcelTamplet gives the template, with $
+                // The sheet name must match the one MakeExcelTemplate gives the template, with $
                 // appended as Jet requires for a worksheet.
                 OleDbDataAdapter OleDBAdaptor = new OleDbDataAdapter("select * from [הוספת חניכים מקובץ$]", dbConnect);
                 OleDBAdaptor.Fill(DS);
@@ -54,7 +54,7 @@ namespace TaskVision
         /// Builds a new workbook whose header row holds the captions below in column order; users
         /// paste data under them and the result is read back by GetDataSet.
         /// </summary>
-        public void MakeExcelTamplet()
+        public void MakeExcelTemplate()
         {
             Excel.ApplicationClass excel;
             Excel.Workbook worKbooK;

@@ -37,7 +37,7 @@ namespace TaskVision
         private ToolBarButton toolBarButton2;
         private ToolBarButton toolBarButton3;
         private ToolBarButton toolBarButton4;
-        private ImageList imgimageList1;
+        private ImageList imageList1;
         private System.ComponentModel.IContainer components;
         private EvnoFen.Ken m_CurrentKen;
         private Hashtable m_arrAvailableColumns;
@@ -204,7 +204,7 @@ namespace TaskVision
             this.toolBarButton2 = new System.Windows.Forms.ToolBarButton();
             this.toolBarButton3 = new System.Windows.Forms.ToolBarButton();
             this.toolBarButton4 = new System.Windows.Forms.ToolBarButton();
-            this.imgimageList1 = new System.Windows.Forms.ImageList(this.components);
+            this.imageList1 = new System.Windows.Forms.ImageList(this.components);
             ((System.ComponentModel.ISupportInitialize)(this.CheckEdit)).BeginInit();
             ((System.ComponentModel.ISupportInitialize)(this.DateEdit)).BeginInit();
             ((System.ComponentModel.ISupportInitialize)(this.repositoryItemTextEdit1)).BeginInit();
@@ -373,7 +373,7 @@ namespace TaskVision
             this.toolBarButton4});
             this.toolBar1.Divider = false;
             this.toolBar1.DropDownArrows = true;
-            this.toolBar1.ImageList = this.imgimageList1;
+            this.toolBar1.ImageList = this.imageList1;
             this.toolBar1.Location = new System.Drawing.Point(0, 0);
             this.toolBar1.Name = "toolBar1";
             this.toolBar1.ShowToolTips = true;
@@ -406,11 +406,11 @@ namespace TaskVision
             this.toolBarButton4.Text = "...ייבוא וייצוא נתונים";
             this.toolBarButton4.Visible = false;
             // 
-            // imgimageList1
+            // imageList1
             // 
-            this.imgimageList1.ColorDepth = System.Windows.Forms.ColorDepth.Depth8Bit;
-            this.imgimageList1.ImageSize = new System.Drawing.Size(16, 16);
-            this.imgimageList1.TransparentColor = System.Drawing.Color.Transparent;
+            this.imageList1.ColorDepth = System.Windows.Forms.ColorDepth.Depth8Bit;
+            this.imageList1.ImageSize = new System.Drawing.Size(16, 16);
+            this.imageList1.TransparentColor = System.Drawing.Color.Transparent;
             // 
             // ManageNode
             // 

@@ -38,7 +38,7 @@ namespace TaskVision
 		private ToolBarButton toolBarButton2;
 		private ToolBarButton toolBarButton3;
 		private ToolBarButton toolBarButton4;
-		private ImageList imgimageList1;
+		private ImageList imageList1;
 		private RepositoryItemTextEdit repositoryItemTextEdit1;
 		private PeopleList m_arrSelectedIds  = new PeopleList();
 		private PeopleList m_arrLastSelected = new PeopleList();
@@ -128,7 +128,7 @@ namespace TaskVision
           this.toolBarButton2 = new System.Windows.Forms.ToolBarButton();
           this.toolBarButton3 = new System.Windows.Forms.ToolBarButton();
           this.toolBarButton4 = new System.Windows.Forms.ToolBarButton();
-          this.imgimageList1 = new System.Windows.Forms.ImageList(this.components);
+          this.imageList1 = new System.Windows.Forms.ImageList(this.components);
           ((System.ComponentModel.ISupportInitialize)(this.CheckEdit)).BeginInit();
           ((System.ComponentModel.ISupportInitialize)(this.DateEdit)).BeginInit();
           ((System.ComponentModel.ISupportInitialize)(this.repositoryItemTextEdit1)).BeginInit();
@@ -295,7 +295,7 @@ namespace TaskVision
             this.toolBarButton4});
           this.toolBar1.Divider = false;
           this.toolBar1.DropDownArrows = true;
-          this.toolBar1.ImageList = this.imgimageList1;
+          this.toolBar1.ImageList = this.imageList1;
           this.toolBar1.Location = new System.Drawing.Point(0, 0);
           this.toolBar1.Name = "toolBar1";
           this.toolBar1.ShowToolTips = true;
@@ -322,10 +322,10 @@ namespace TaskVision
           // 
           this.toolBarButton4.Text = "...ייבוא וייצוא נתונים";
           // 
-          // imgimageList1
+          // imageList1
           // 
-          this.imgimageList1.ImageSize = new System.Drawing.Size(16, 16);
-          this.imgimageList1.TransparentColor = System.Drawing.Color.Transparent;
+          this.imageList1.ImageSize = new System.Drawing.Size(16, 16);
+          this.imageList1.TransparentColor = System.Drawing.Color.Transparent;
           // 
           // ShowEvent
           // 

@@ -47,7 +47,7 @@ namespace TaskVision
 		private System.Windows.Forms.DateTimePicker dtUpdate;
 		private System.ComponentModel.IContainer components;
 		private EvnoFen.PeopleList m_PeopleList;
-		private bool m_IsNewRegistretion;
+		private bool m_IsNewRegistration;
 		private DevExpress.XtraGrid.GridControl grdEvents;
 		private DevExpress.XtraGrid.Views.Grid.GridView gvEvents;
 		private string m_PaymentType;
@@ -65,12 +65,12 @@ namespace TaskVision
 		/// An EventId of -1 lists all events with none preselected. An empty PaymentType leaves the
 		/// payment combo unselected.
 		/// </summary>
-		public frmEventStatus(EvnoFen.PeopleList pplList, bool IsNewRegistretion, int EventId, string PaymentType)
+		public frmEventStatus(EvnoFen.PeopleList pplList, bool IsNewRegistration, int EventId, string PaymentType)
 		{
             InitializeComponent();
 
             m_PeopleList = pplList;
-            m_IsNewRegistretion = IsNewRegistretion;
+            m_IsNewRegistration = IsNewRegistration;
             m_PaymentType = PaymentType;
             m_EventId = EventId;
 
@@ -721,7 +721,7 @@ namespace TaskVision
 			#endregion
 
 			#region Set state combo
-			if (m_IsNewRegistretion)
+			if (m_IsNewRegistration)
 			{
 				// This filter is applied to the DefaultView of the shared lookup table, so it
 				// remains on that view after this dialog closes. The else branch clears it.
@@ -1095,18 +1095,18 @@ namespace TaskVision
 
 
 			sb.Append(txtComments.Text.Trim());
-			int RegistretionId;
+			int RegistrationId;
            
 
 			try
 			{
 				this.Cursor						= Cursors.WaitCursor;
-				RegistretionId					= -1;
+				RegistrationId					= -1;
 				// Payment type and status are sent as the one-based position in each combo, not as
 				// the ValueMember. Reordering the payment items or the status lookup rows changes
 				// what is stored. With the new-registration filter on, the status list has one
 				// row, so 1 is always sent.
-				DataLayerResult dlr				= DataLayerSingleton.Instance().InsertPeopleToEvent(ref RegistretionId, dt, 
+				DataLayerResult dlr				= DataLayerSingleton.Instance().InsertPeopleToEvent(ref RegistrationId, dt, 
 																		nEventID, Convert.ToDecimal(txtPayment.Text), 
 																		Convert.ToInt32(cbPaymentType.SelectedIndex) + 1, Convert.ToInt32(cbState.SelectedIndex) + 1, 
 																		this.dtUpdate.Value, sb.ToString(), cbIsProblem.Checked);
