@@ -94,7 +94,7 @@ namespace TaskVision
 
 				objSheets = objBook.Worksheets;
 				objSheet = (Excel.Worksheet)objSheets.get_Item(1);
-				objSheet.DisplayRightToLeft=gridView1.GridControl.RightToLeft==RightToLeft.Yes?true:false;
+				objSheet.DisplayRightToLeft=gridView1.GridControl.RightToLeft==RightToLeft.Yes;
 				try
 				{
 					objSheet.PageSetup.Orientation= landscape ? Excel.XlPageOrientation.xlLandscape : Excel.XlPageOrientation.xlPortrait;
@@ -115,14 +115,14 @@ namespace TaskVision
 				// Room for a summary row under each group row, besides one row per row handle.
 	            object[,] objData = new object[2 * gridView1.RowCount + gridView1.FooterRowCount, colsize];
 				int v=0;
-				int vv=0;
+				int summaryrows=0;
 				for(v=0;v<gridView1.RowCount+gridView1.FooterRowCount;v++)
 				{
 				
 					// Maps the visible index to a row handle. An invalid handle leaves that array row
 					// empty.
-					int rowHan=gridView1.Columns.ColumnView.GetVisibleRowHandle(v);
-	                if (rowHan != DevExpress.XtraGrid.GridControl.InvalidRowHandle)
+					int rowHan=gridView1.GetVisibleRowHandle(v);
+	                if (rowHan != GridControl.InvalidRowHandle)
 	                {
 	                    object temp;
 	                    int tempint;
@@ -132,26 +132,26 @@ namespace TaskVision
 	                        tempint = gridView1.GetRowLevel(rowHan);
 	                        for (i = 1; i <= tempint; i++)
 	                            temp = _leveler + temp;
-	                        objData[v + vv, 0] = temp;
+	                        objData[v + summaryrows, 0] = temp;
 	                        Hashtable htr = gridView1.GetGroupSummaryValues(rowHan);
 	                        int htrcount = 0;
 	                        if (htr != null)
 	                            htrcount = htr.Count / 2;
-	                        // When a group row has summaries, vv shifts every later row down by one,
+	                        // When a group row has summaries, every later row shifts down by one,
 	                        // so the summaries sit on the row after the group caption. Example: a
 	                        // group at v = 3 puts its caption at row 3, its summaries at row 4, and
 	                        // grid row v = 4 at row 5.
 	                        if (htrcount > 0)
-	                            vv++;
+	                            summaryrows++;
 	                        if (htr != null)
-	                            foreach (System.Collections.DictionaryEntry de in htr)
+	                            foreach (DictionaryEntry de in htr)
 	                            {
-	                                DevExpress.XtraGrid.GridSummaryItem gs = (DevExpress.XtraGrid.GridSummaryItem)de.Key;
-	                                if (gs.ShowStyle == DevExpress.XtraGrid.SummaryItemShowStyle.GroupRow)
+	                                GridSummaryItem gs = (GridSummaryItem)de.Key;
+	                                if (gs.ShowStyle == SummaryItemShowStyle.GroupRow)
 	                                    if (gs.ShowInColumn.VisibleIndex >= 0)
-	                                        objData[v + vv, colsize - (gs.ShowInColumn.VisibleIndex + 1)] = de.Value.ToString();
+	                                        objData[v + summaryrows, colsize - (gs.ShowInColumn.VisibleIndex + 1)] = de.Value.ToString();
 	                                    else
-	                                        objData[v + vv, gs.ShowInColumn.GroupIndex] = de.Value.ToString();
+	                                        objData[v + summaryrows, gs.ShowInColumn.GroupIndex] = de.Value.ToString();
 	                            }
 	                    }
 	                    else
@@ -165,11 +165,11 @@ namespace TaskVision
 	                            // colsize 4, so column 0 goes to D, column 2 to B and the counter to
 	                            // A.
 	                            tempint = colsize - 1 - i;
-	                            objData[v + vv, tempint] = temp;
+	                            objData[v + summaryrows, tempint] = temp;
 	                        }
 	                        if (ShowCounter)
 	                        {
-	                            objData[v + vv, 0] = counterrow.ToString();
+	                            objData[v + summaryrows, 0] = counterrow.ToString();
 	                            counterrow++;
 	                        }
 	                    }
@@ -183,7 +183,7 @@ namespace TaskVision
 				// header shows the grouping chain. Without the counter, index 0 is also the last
 				// visible column's slot, and the caption loop below overwrites this text.
 				objHeaders[0]="מס\"ד";
-				for(v=0;v<gridView1.Columns.ColumnView.GroupedColumnCount;v++)
+				for(v=0;v<gridView1.GroupedColumnCount;v++)
 				{
 					objHeaders[0]+=" » "+gridView1.GetGroupColumn(v).Caption;
 					i++;
@@ -204,21 +204,21 @@ namespace TaskVision
 				objResizeRange.Interior.ColorIndex = 37;        
 				objResizeRange.Value2= objHeaders;
 
-				objResizeRange = objSheet.get_Range("A2",objOpt).get_Resize(gridView1.RowCount+gridView1.FooterRowCount+vv,colsize); 
+				objResizeRange = objSheet.get_Range("A2",objOpt).get_Resize(gridView1.RowCount+gridView1.FooterRowCount+summaryrows,colsize); 
 				objResizeRange.Borders.LineStyle = Excel.XlLineStyle.xlContinuous;
 				objResizeRange.Borders.Weight=Excel.XlBorderWeight.xlThick;
-				if ((gridView1.RowCount+gridView1.FooterRowCount+vv) > 1)
+				if ((gridView1.RowCount+gridView1.FooterRowCount+summaryrows) > 1)
 					objResizeRange.Borders[Excel.XlBordersIndex.xlInsideHorizontal].Weight = Excel.XlBorderWeight.xlThin;  
 				if (colsize > 1)
 					objResizeRange.Borders[Excel.XlBordersIndex.xlInsideVertical].Weight = Excel.XlBorderWeight.xlThin; 
 				// One Value2 assignment writes the whole 2-D array in a single call. The range
-				// holds the grid's rows and the vv summary rows; the array's unused rows are left out.
+				// holds the grid's rows and the summary rows; the array's unused rows are left out.
 				objResizeRange.Value2= objData;
 				int shifted=0;
 				for(i=0;i<gridView1.RowCount;i++)
 				{
-					int rowHan=gridView1.Columns.ColumnView.GetVisibleRowHandle(i);
-	                if (rowHan != DevExpress.XtraGrid.GridControl.InvalidRowHandle)
+					int rowHan=gridView1.GetVisibleRowHandle(i);
+	                if (rowHan != GridControl.InvalidRowHandle)
 					if (gridView1.IsGroupRow(rowHan))
 					{
 						int tempint = gridView1.GetRowLevel(rowHan);
@@ -234,7 +234,7 @@ namespace TaskVision
 					}
 				}
 			
-				objResizeRange = objSheet.get_Range("A1",objOpt).get_Resize(gridView1.RowCount+gridView1.FooterRowCount+vv+1,colsize); 
+				objResizeRange = objSheet.get_Range("A1",objOpt).get_Resize(gridView1.RowCount+gridView1.FooterRowCount+summaryrows+1,colsize); 
 				objResizeRange.Columns.AutoFit();
 				if (numbersplit > 0)
 				{
@@ -353,7 +353,7 @@ namespace TaskVision
 						rowposition+=2;
 						objResizeRange.Value2=(string)inputGrids[x];
 					}
-					else if (((DevExpress.XtraGrid.Views.Grid.GridView)inputGrids[x]).RowCount>0 && ((DevExpress.XtraGrid.Views.Grid.GridView)inputGrids[x]).Columns.Count > 0)
+					else if (((GridView)inputGrids[x]).RowCount>0 && ((GridView)inputGrids[x]).Columns.Count > 0)
 					{
 						GridView gridView1=(GridView)inputGrids[x];
 						string previousgrouping="";
@@ -364,7 +364,7 @@ namespace TaskVision
 
 
 						objSheets = objBook.Worksheets;
-						theSheet.DisplayRightToLeft=gridView1.GridControl.RightToLeft==RightToLeft.Yes?true:false;
+						theSheet.DisplayRightToLeft=gridView1.GridControl.RightToLeft==RightToLeft.Yes;
 						try
 						{
 							theSheet.PageSetup.Orientation= landscape ? Excel.XlPageOrientation.xlLandscape : Excel.XlPageOrientation.xlPortrait;
@@ -378,12 +378,12 @@ namespace TaskVision
 						// Room for a summary row under each group row, as in CreateGridReport.
 						object[,] objData = new object[2*gridView1.RowCount+gridView1.FooterRowCount, colsize];
 						int v=0;
-						int vv=0;
+						int summaryrows=0;
 						for(v=0;v<gridView1.RowCount+gridView1.FooterRowCount;v++)
 						{
 				
-							int rowHan=gridView1.Columns.ColumnView.GetVisibleRowHandle(v);
-                            if (rowHan != DevExpress.XtraGrid.GridControl.InvalidRowHandle)
+							int rowHan=gridView1.GetVisibleRowHandle(v);
+                            if (rowHan != GridControl.InvalidRowHandle)
                             {
                                 object temp;
                                 int tempint;
@@ -391,20 +391,20 @@ namespace TaskVision
                                 {
                                     temp = gridView1.GetRowGroupDisplayText(rowHan);
                                     tempint = gridView1.GetRowLevel(rowHan);
-                                    objData[v + vv, tempint] = temp;
+                                    objData[v + summaryrows, tempint] = temp;
                                     Hashtable htr = gridView1.GetGroupSummaryValues(rowHan);
                                     int htrcount = 0;
                                     if (htr != null) htrcount = htr.Count / 2;
                                     if (htrcount > 0)
-                                        vv++;
-                                    if (htr != null) foreach (System.Collections.DictionaryEntry de in htr)
+                                        summaryrows++;
+                                    if (htr != null) foreach (DictionaryEntry de in htr)
                                         {
-                                            DevExpress.XtraGrid.GridSummaryItem gs = (DevExpress.XtraGrid.GridSummaryItem)de.Key;
-                                            if (gs.ShowStyle == DevExpress.XtraGrid.SummaryItemShowStyle.GroupRow)
+                                            GridSummaryItem gs = (GridSummaryItem)de.Key;
+                                            if (gs.ShowStyle == SummaryItemShowStyle.GroupRow)
                                                 if (gs.ShowInColumn.VisibleIndex >= 0)
-                                                    objData[v + vv, colsize - (gs.ShowInColumn.VisibleIndex + 1)] = de.Value.ToString();
+                                                    objData[v + summaryrows, colsize - (gs.ShowInColumn.VisibleIndex + 1)] = de.Value.ToString();
                                                 else
-                                                    objData[v + vv, gs.ShowInColumn.GroupIndex] = de.Value.ToString();
+                                                    objData[v + summaryrows, gs.ShowInColumn.GroupIndex] = de.Value.ToString();
                                         }
                                 }
                                 else
@@ -414,7 +414,7 @@ namespace TaskVision
                                     {
                                         temp = gridView1.GetRowCellDisplayText(rowHan, gridView1.GetVisibleColumn(i));
                                         tempint = colsize - 1 - i;
-                                        objData[v + vv, tempint] = temp;
+                                        objData[v + summaryrows, tempint] = temp;
                                     }
                                 }
                             }
@@ -423,7 +423,7 @@ namespace TaskVision
 						for(i=0;i<colsize;i++)
 							objHeaders[i]=null;
 						i=0;
-						for(v=0;v<gridView1.Columns.ColumnView.GroupedColumnCount;v++)
+						for(v=0;v<gridView1.GroupedColumnCount;v++)
 						{
 							objHeaders[i]=gridView1.GetGroupColumn(v).Caption;
 							i++;
@@ -447,10 +447,10 @@ namespace TaskVision
 						objResizeRange.Value2=objHeaders;
 
 						int MyCurrentRow=rowposition+1;
-						objResizeRange = theSheet.get_Range("A"+MyCurrentRow.ToString(),objOpt).get_Resize(gridView1.RowCount+gridView1.FooterRowCount+vv,colsize); 
+						objResizeRange = theSheet.get_Range("A"+MyCurrentRow.ToString(),objOpt).get_Resize(gridView1.RowCount+gridView1.FooterRowCount+summaryrows,colsize); 
 						objResizeRange.Borders.LineStyle = Excel.XlLineStyle.xlContinuous;
 						objResizeRange.Borders.Weight=Excel.XlBorderWeight.xlThick;
-						if ((gridView1.RowCount+gridView1.FooterRowCount+vv) > 1)
+						if ((gridView1.RowCount+gridView1.FooterRowCount+summaryrows) > 1)
 							objResizeRange.Borders[Excel.XlBordersIndex.xlInsideHorizontal].Weight = Excel.XlBorderWeight.xlThin;  
 						if (colsize > 1)
 							objResizeRange.Borders[Excel.XlBordersIndex.xlInsideVertical].Weight = Excel.XlBorderWeight.xlThin; 
@@ -458,7 +458,7 @@ namespace TaskVision
 						// Each block takes a header row, its data and summary rows and one blank row.
 						// Example: starting at row 1 with 5 rows and no summaries gives header 1,
 						// data 2 to 6, a blank row 7, and the next block at 8.
-						rowposition+=gridView1.RowCount+gridView1.FooterRowCount+vv+2;
+						rowposition+=gridView1.RowCount+gridView1.FooterRowCount+summaryrows+2;
 						if (gridView1.Columns.Count>maxcolcount)
 							maxcolcount=gridView1.Columns.Count;
 						
@@ -554,7 +554,7 @@ namespace TaskVision
 		public bool PromptAndReport(GridView gridView, bool landscape, string reportname, string systemname, bool ShowCounter)
 		{
 			string sTemplatePath=Application.StartupPath+@"\Components\Report.xlt";
-            if (!System.IO.File.Exists(sTemplatePath))
+            if (!File.Exists(sTemplatePath))
             {
                 HebMessageBox.Show("שים לב!", "לא ניתן ליצא ל-Excel\nמכיוון שלא ניתן היה לאתר את התבנית במחשבך.", MessageBoxIcon.Warning);
                 return false;
@@ -575,7 +575,7 @@ namespace TaskVision
 			string sSuggestedFileName = MakeGoodFileName(reportname.Trim() + ".xls");
 			SaveFileDialog fileDialog = new SaveFileDialog();
 			fileDialog.Filter = "Excel Files (*.xls)|*.xls|All files (*.*)|*.*";
-			fileDialog.InitialDirectory = System.Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\דוחות רישום חניכים\\";
+			fileDialog.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\דוחות רישום חניכים\\";
 			fileDialog.FileName = sSuggestedFileName;
 			fileDialog.FilterIndex = 1;
 			// A chosen file name of 3 characters or fewer is treated the same as a cancel.
@@ -620,7 +620,7 @@ namespace TaskVision
 		/// </summary>
 		private string MakeGoodFileName(string fileName)
 		{
-			int index = fileName.IndexOfAny(System.IO.Path.GetInvalidFileNameChars());
+			int index = fileName.IndexOfAny(Path.GetInvalidFileNameChars());
 			if(index == -1)
 				return fileName;
 
@@ -656,7 +656,6 @@ namespace TaskVision
 				if (TestStream != null)
 				{
 					TestStream.Close();
-					string filename = fileDialog.FileName;
 					result = this.CreateMultiGridReport(gridView, sname, landscape, reportname,systemname, fileDialog.FileName, sTemplatePath);
 				}
 				else result = false;
@@ -676,7 +675,7 @@ namespace TaskVision
 			{ 
 				Marshal.ReleaseComObject(o); 
 			} 
-			catch (Exception e) 
+			catch 
 			{ 
 			} 
 			finally 

@@ -137,11 +137,6 @@ namespace DevExpress.XtraGrid.Columns
             m_View = view;
         }
 
-        public GridView ColumnView
-        {
-            get { return m_View; }
-        }
-
         public GridColumn this[int index]
         {
             get { return (GridColumn)List[index]; }
