@@ -23,7 +23,7 @@ namespace TaskVision
         private int m_AdjColumnBy;
         private bool m_IsTooWide;
         private int m_DataGridViewWidth;
-        Font m_priterFont;   
+        Font m_printerFont;   
 
         public DataGridPrinter(DataGridView dgv, PrintDocument pd , DataTable dt)
         {
@@ -34,11 +34,9 @@ namespace TaskVision
             // width is our page height and its height our page width.
             m_PageHeight = pd.DefaultPageSettings.PaperSize.Width;
             m_PageWidth  = pd.DefaultPageSettings.PaperSize.Height;
-            // Uses a literal 50 per side, which must stay equal to c_LeftMargin and c_RightMargin
-            // or the table will not line up with the header band.
-            m_PageWidthMinusMargins = m_PageWidth - (2 * 50); // we want to know the usable area
+            m_PageWidthMinusMargins = m_PageWidth - (c_LeftMargin + c_RightMargin); // we want to know the usable area
             
-            m_priterFont = new Font("Arial", 12);
+            m_printerFont = new Font("Arial", 12);
             
             // Calculate the width of the datatable
             m_DataGridViewWidth = GetDataGridViewWidth();
@@ -85,7 +83,7 @@ namespace TaskVision
             {
                 // An exception ends the job (false) so the print loop cannot run forever on a row
                 // that always fails.
-                HebMessageBox.Show(ex.Message.ToString());
+                HebMessageBox.Show(ex.Message);
                 return false;                
             }
             return retVal;
@@ -96,7 +94,7 @@ namespace TaskVision
         {
             // Band height is font points plus leeway, matching the row height used in
             // DrawPageRows.
-            RectangleF headerRectangle = new RectangleF(c_LeftMargin, c_TopMargin, m_PageWidthMinusMargins, this.m_priterFont.SizeInPoints + c_VerticalCellLeeway);
+            RectangleF headerRectangle = new RectangleF(c_LeftMargin, c_TopMargin, m_PageWidthMinusMargins, this.m_printerFont.SizeInPoints + c_VerticalCellLeeway);
             using (SolidBrush backBrush = new SolidBrush(m_DataGridView.ColumnHeadersDefaultCellStyle.BackColor))
                 g.FillRectangle(backBrush, headerRectangle);
 
@@ -131,9 +129,9 @@ namespace TaskVision
                     }
 
                     printX = printX - currentWidth;
-                    RectangleF stringHeader = new RectangleF(printX, c_TopMargin, currentWidth, this.m_priterFont.SizeInPoints + c_VerticalCellLeeway);
+                    RectangleF stringHeader = new RectangleF(printX, c_TopMargin, currentWidth, this.m_printerFont.SizeInPoints + c_VerticalCellLeeway);
                     using (SolidBrush textBrush = new SolidBrush(m_DataGridView.ColumnHeadersDefaultCellStyle.ForeColor))
-                        g.DrawString(devColumn.HeaderText, this.m_priterFont, textBrush, stringHeader, headerRowFormat);
+                        g.DrawString(devColumn.HeaderText, this.m_printerFont, textBrush, stringHeader, headerRowFormat);
                 }
             }
         }
@@ -145,7 +143,7 @@ namespace TaskVision
         {
             // Rows start below the header band; the +20 covers font size plus the 10 leeway of the
             // band.
-            float printY = ((c_TopMargin) + m_priterFont.SizeInPoints + 20);
+            float printY = ((c_TopMargin) + m_printerFont.SizeInPoints + 20);
             String stringRow = "";
             StringFormat rowFormat = new StringFormat();
             rowFormat.Trimming = StringTrimming.EllipsisCharacter;
@@ -176,7 +174,7 @@ namespace TaskVision
                                                 
                         stringRow = "";
                         // A DBNull cell is not DateTime and falls through to Convert.ToString.
-                        if (m_DataTable.DefaultView[i][devColumn.Name].GetType() == typeof(System.DateTime))
+                        if (m_DataTable.DefaultView[i][devColumn.Name].GetType() == typeof(DateTime))
                         {
                             stringRow = string.Format("{0:d}", m_DataTable.DefaultView[i][devColumn.Name]);
                         }
@@ -190,11 +188,11 @@ namespace TaskVision
                         RectangleF stringRect = new RectangleF(printX,
                                                          printY,
                                                          currentWidth, 
-                                                             this.m_priterFont.SizeInPoints + c_VerticalCellLeeway);
+                                                             this.m_printerFont.SizeInPoints + c_VerticalCellLeeway);
 
                         using (SolidBrush textBrush = new SolidBrush(m_DataGridView.ColumnHeadersDefaultCellStyle.ForeColor))
                             g.DrawString(stringRow,
-                                         this.m_priterFont,
+                                         this.m_printerFont,
                                          textBrush,
                                          stringRect,
                                          rowFormat);
