@@ -43,9 +43,7 @@ namespace TaskVision
 
         public DataSet ImportPeople(string FileName)
         {
-            DataSet res = GetDataSet(FileName);
-            
-            return res;
+            return GetDataSet(FileName);
         }
 
         #region new method
@@ -57,9 +55,9 @@ namespace TaskVision
         public void MakeExcelTemplate()
         {
             Excel.ApplicationClass excel;
-            Excel.Workbook worKbooK;
-            Excel.Worksheet worKsheeT;
-            Excel.Range celLrangE;
+            Excel.Workbook workbook;
+            Excel.Worksheet worksheet;
+            Excel.Range cellRange;
 
             int index_rows = 1;
             int index_cols = 1;
@@ -67,8 +65,8 @@ namespace TaskVision
             try
             {
                 excel = new Excel.ApplicationClass();
-                worKbooK = excel.Workbooks.Add(Excel.XlWBATemplate.xlWBATWorksheet);
-                worKsheeT = (Excel.Worksheet)worKbooK.Worksheets[1];
+                workbook = excel.Workbooks.Add(Excel.XlWBATemplate.xlWBATWorksheet);
+                worksheet = (Excel.Worksheet)workbook.Worksheets[1];
             }
             catch
             {
@@ -78,7 +76,7 @@ namespace TaskVision
                 return;
             }
             // This name is what GetDataSet selects from; changing it breaks import.
-            worKsheeT.Name = "הוספת חניכים מקובץ";
+            worksheet.Name = "הוספת חניכים מקובץ";
 
             DataTable dtbl = new DataTable();
             DataColumnCollection columns = dtbl.Columns;
@@ -127,20 +125,20 @@ namespace TaskVision
             // these Hebrew headers.
             foreach (DataColumn dc in columns)
             {
-                worKsheeT.Cells[index_rows, index_cols] = dc.Caption;
+                worksheet.Cells[index_rows, index_cols] = dc.Caption;
                 index_cols += 1;
             }
             index_cols = 1;
 
-            celLrangE = (Range)worKsheeT.Rows[1, _optionalValue];
-            celLrangE.Font.Bold = true;
-            worKsheeT.Columns.AutoFit();
-            worKsheeT.Rows.AutoFit();
+            cellRange = (Range)worksheet.Rows[1, _optionalValue];
+            cellRange.Font.Bold = true;
+            worksheet.Columns.AutoFit();
+            worksheet.Rows.AutoFit();
             
             HebMessageBox.Show("!על מנת שהוספת החניכים למערכת הרישום תתבצע אין לבצע שינויים בקובץ זה מלבד הדבקת נתונים בעמודות",
                 MessageBoxButtons.OK, MessageBoxIcon.Warning);
              
-            ((Excel._Worksheet)worKbooK.Worksheets[1]).Activate();
+            ((Excel._Worksheet)workbook.Worksheets[1]).Activate();
 
             // The workbook is left open and unsaved for the user; Excel is never closed here.
             excel.Visible = true;

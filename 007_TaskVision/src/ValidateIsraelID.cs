@@ -104,8 +104,7 @@ namespace TaskVision
             {
                 return false;
             }
-            string temp = number.ToString();
-            if (CheckLegalID(temp) != -1)
+            if (CheckLegalID(number.ToString()) != -1)
             {
                 return false;
             }
