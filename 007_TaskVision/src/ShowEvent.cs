@@ -558,9 +558,8 @@ namespace TaskVision
 					m_Layout.LoadSelectedRows();
 				}
 			}
-			catch(Exception ex)
+			catch(Exception)
 			{
-				string bla=ex.Message;
 			}
 		}
 		
@@ -1358,7 +1357,7 @@ namespace TaskVision
 			int ID;
 
 			int posCount;
-			int summer;
+			int sum;
 			int idDigit;
 
 			int result = -1;
@@ -1368,7 +1367,7 @@ namespace TaskVision
 		    ID = Convert.ToInt32(checkID);	
 			string sCheckID = ID.ToString();
 			sCheckID = sCheckID.PadLeft(9,'0') ;
-			summer = 0;
+			sum = 0;
 			
 		    for (posCount = 1; posCount <= 8; posCount++)
 			{	
@@ -1382,26 +1381,26 @@ namespace TaskVision
 						case 1 :
 						case 2 :
 						case 3 :
-         				case 4 : summer += Convert.ToInt32(sCheckID.Substring(posCount -1 , 1)) * 2 ;
+         				case 4 : sum += Convert.ToInt32(sCheckID.Substring(posCount -1 , 1)) * 2 ;
 							break;
-				        case 5 : summer++;
+				        case 5 : sum++;
 							break;
-						case 6 : summer += 3;
+						case 6 : sum += 3;
 							break;
-						case 7 : summer +=5;
+						case 7 : sum +=5;
 							break;
-						case 8 : summer += 7;
+						case 8 : sum += 7;
 							break;
-						case 9 : summer +=9;
+						case 9 : sum +=9;
 							break;
 					}
 				}
 				else
-					summer +=Convert.ToInt32(sCheckID.Substring(posCount - 1, 1));
+					sum +=Convert.ToInt32(sCheckID.Substring(posCount - 1, 1));
 			}
 			// The second modulo maps a sum that is a multiple of ten to check digit 0 instead of
 			// 10. Example: a sum of 30 gives (10 - 0) % 10 = 0.
-			idDigit = (10 - summer%10) % 10;
+			idDigit = (10 - sum%10) % 10;
 			if (idDigit == Convert.ToInt32(sCheckID.Substring(8, 1)))
 				result = -1;
 			else

@@ -882,7 +882,7 @@ namespace TaskVision
             {
                 #region Prepare vars
                 System.Drawing.Point menuPos = new System.Drawing.Point(e.X, e.Y);
-                System.Drawing.Point ref1 = menuPos;
+                System.Drawing.Point clickPos = menuPos;
                 Crownwood.Magic.Menus.PopupMenu menu = new Crownwood.Magic.Menus.PopupMenu();
                 Crownwood.Magic.Menus.MenuCommand itemPaste = new Crownwood.Magic.Menus.MenuCommand("הדבק", imageList1, 0);
                 Crownwood.Magic.Menus.MenuCommand itemDelete = new Crownwood.Magic.Menus.MenuCommand("מחק", imageList1, 1);
@@ -915,11 +915,11 @@ namespace TaskVision
                 menuPos.Offset(gridControl1.Width - menuPos.X, gridControl1.Top);
                 menuPos.Offset(gridControl1.Left, 0);
                 menuPos.Offset(groupBox2.Width, 0);
-                // This discards every earlier X offset. The final point is X = ref1.X +
+                // This discards every earlier X offset. The final point is X = clickPos.X +
                 // groupBox2.Width + gridControl1.Width + Location.X - 240 and Y = screen Y +
                 // groupBox1.Top + gridControl1.Top. With the designer sizes, that is e.X + 435 +
                 // 269 + form X - 240, and screen Y + 12 + 20.
-                menuPos.Offset(ref1.X - menuPos.X, 0);
+                menuPos.Offset(clickPos.X - menuPos.X, 0);
                 menuPos.Offset(groupBox2.Width, 0);
                 menuPos.Offset(gridControl1.Width, 0);
                 menuPos.Offset(Location.X, 0);
